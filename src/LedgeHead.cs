@@ -1,0 +1,48 @@
+using UnityEngine;
+
+
+// this is the HEAD ledge trigger,
+public class LedgeHead : MonoBehaviour {
+
+    Player player;
+    int layer_mask;
+    Transform _transform;
+
+	void Start () {
+        player = GetComponentInParent<Player>();
+        layer_mask = LayerMask.NameToLayer("Level");
+        _transform = transform;
+	}
+
+    private void OnTriggerEnter2D(Collider2D other) {
+        if (other.isTrigger) {
+            return;
+        }
+        // Despite its name, layer_mask holds a layer index, which is compared directly against the
+        // collider's layer.
+        if (other.gameObject.layer == layer_mask) {
+            player.ledgeHead = true;
+        }
+    }
+    private void OnTriggerStay2D(Collider2D other) {
+        if (other.isTrigger) {
+            return;
+        }
+        if (!_transform.parent.gameObject.activeInHierarchy) {
+            return;
+        }
+        if (other.gameObject.layer == layer_mask) {
+            player.ledgeHead = true;
+        }
+    }
+    private void OnTriggerExit2D(Collider2D other) {
+        if (other.isTrigger) {
+            return;
+        }
+        // Exiting any one Level collider clears the head flag. Stay restores it while the head is
+        // still overlapping another.
+        if (other.gameObject.layer == layer_mask) {
+            player.ledgeHead = false;
+        }
+    }
+}
