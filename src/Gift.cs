@@ -247,7 +247,7 @@ public class Gift : MonoBehaviour {
 		if (!hasBeenCaught) {
 			// first gift has been caught, GO!
 			rbody.gravityScale = 1;
-			if (cam.mode == SmoothCamera.CamMode.LocalCoop) {
+			if (cam.mode == CameraMode.LocalCoop) {
 				GameManager.InitCountdown();
 			}
 			hasBeenCaught = true;
@@ -258,7 +258,7 @@ public class Gift : MonoBehaviour {
 
 	public void SetFree (Vector2 ejectDir, Player otherPlayer) {
 		// Precedence makes this read as (LocalCoop && won) || !alive.
-		if (cam.mode == SmoothCamera.CamMode.LocalCoop && GameManager.won || !alive) {
+		if (cam.mode == CameraMode.LocalCoop && GameManager.won || !alive) {
 			return;
 		}
 		owner = null;
@@ -322,7 +322,7 @@ public class Gift : MonoBehaviour {
 		_audio.PlayClipOnce("giftget", 0.9f * AudioManager.sfxVol, 1.5f);
 
 		if (lastOwner != null && lastOwner != player) {
-			Face.FaceType toSet = Random.Range(0f, 1f) < 0.5f ? Face.FaceType.Smooch : Face.FaceType.Surprise;
+			Face.FaceType toSet = Random.Range(0f, 1f) < 0.5f ? Face.FaceType.Bopped : Face.FaceType.Surprised;
 			lastOwner.face.SetFace(toSet);
 		}
 

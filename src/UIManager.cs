@@ -5,7 +5,6 @@ using Rewired.UI.ControlMapper;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
-using Player = Rewired.Player;
 using Screen = UnityEngine.Screen;
 
 using Image = UnityEngine.UI.Image;
@@ -82,11 +81,11 @@ public class UIManager : MonoBehaviour
 			return;
 		}
 
-		IList<Player> players = ReInput.players.Players;
+		IList<Rewired.Player> players = ReInput.players.Players;
 
 		for (int i = 0; i < players.Count; i++)
 		{
-			Player p = players[i];
+			Rewired.Player p = players[i];
 
 			// Raw action ids: 15 pauses and 18 unpauses, checked for every player, so any player
 			// can do either.
@@ -142,7 +141,7 @@ public class UIManager : MonoBehaviour
 		// Game camera renders only while unpaused.
 		instance.mainCamera.enabled = Time.timeScale == 1f ? true : false;
 
-		foreach (Player p in ReInput.players.Players)
+		foreach (Rewired.Player p in ReInput.players.Players)
 		{
 			// Map category 1 turns on while paused and category 0 turns off, so menu input and
 			// game input are never both live.

@@ -1,0 +1,67 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+namespace Host {
+	/// <summary>
+	/// dotnet run --project host -- SCRIPT [--seed N]: loads SPLASH, runs the input script frame by frame, prints what
+	/// the game prints, each scene loaded, and the state at the end. --seed seeds Random for the whole run and makes
+	/// N the first level's seed.
+	/// </summary>
+	public static class Program {
+		public static int Main (string[] args) {
+			string script = null;
+			for (int i = 0; i < args.Length; i++) {
+				if (args[i] == "--seed" && i + 1 < args.Length) {
+					int seed = int.Parse(args[++i]);
+					UnityEngine.Random.InitState(seed);
+					Boot.FirstLevelSeed = seed;
+				} else script = args[i];
+			}
+			if (script == null || !File.Exists(script)) {
+				Console.Error.WriteLine("usage: Host <input script> [--seed N]");
+				return 2;
+			}
+			InputScript input = InputScript.Load(script);
+			Boot.Init();
+			bool loaded = false;
+			SceneManager.sceneLoaded += (s, m) => {
+				loaded = true;
+				Console.WriteLine("== frame " + Time.frameCount + ": scene " + s.name + " loaded");
+			};
+			PlayerLoop.LoadFirstScene("SPLASH");
+			if (!loaded) Console.WriteLine("== frame " + Time.frameCount + ": scene SPLASH loaded");
+			input.Run();
+			State.Print(Console.Out);
+			return 0;
+		}
+	}
+
+	/// <summary>What a job is checked by: scene, players and where, gift owner, leader, seed and rooms.</summary>
+	public static class State {
+		public static void Print (TextWriter o) {
+			o.WriteLine("== state at frame " + Time.frameCount + " (" + Time.time.ToString("0.00") + " s)");
+			o.WriteLine("scene: " + SceneManager.GetActiveScene().name);
+			Player[] players = UnityEngine.Object.FindObjectsOfType<Player>().OrderBy(p => p.rewiredPlayerID).ToArray();
+			o.WriteLine("players: " + players.Length + " active" + (PlayerCreator.joinedPlayers.Count > 0 && SceneManager.GetActiveScene().name == "SELECT_SCREEN" ? ", " + PlayerCreator.joinedPlayers.Count + " joined" : "")
+				+ ", persistent " + PersistentPlayerInfo.numPlayers + " [" + string.Join(", ", PersistentPlayerInfo.controllers) + "]");
+			foreach (Player p in players) {
+				Vector3 pos = p.transform.position;
+				o.WriteLine("  " + p.name + " id " + p.rewiredPlayerID + " at (" + pos.x.ToString("0.0") + ", " + pos.y.ToString("0.0") + ")"
+					+ " colour " + Hex(p.headColor) + " hat " + p.hat.GetHatIndex() + " room " + p.currentRoomIndex
+					+ (p.alive ? "" : " dead") + (p.hasGift ? " has gift" : ""));
+			}
+			if (GameManager.gift != null) o.WriteLine("gift owner: " + (GameManager.gift.owner != null ? "id " + GameManager.gift.owner.rewiredPlayerID : "none"));
+			if (GameManager.leader != null) o.WriteLine("leader: id " + GameManager.leader.rewiredPlayerID);
+			o.WriteLine("level seed: " + GamePrefs.levelSeed);
+			if (GameManager.roomList != null && GameManager.roomList.Count > 0)
+				o.WriteLine("rooms: " + string.Join(" ", GameManager.roomList.Where(r => r != null).Select(r => r.name.Replace("(Clone)", ""))));
+		}
+
+		static string Hex (Color c) {
+			return ((int)(c.r * 255)).ToString("X2") + ((int)(c.g * 255)).ToString("X2") + ((int)(c.b * 255)).ToString("X2");
+		}
+	}
+}

@@ -1,0 +1,3 @@
+public enum ControllerCombination {
+	SWITCH_SINGLE, SWITCH_BOTH
+}

@@ -1,0 +1,3 @@
+public enum Dir {
+	R, L, U, D
+}

@@ -1,0 +1,8 @@
+using Lean.Localization;
+
+public static class LOCALISER {
+
+	public static void SET_LANG (string lang) {
+		LeanLocalization.CurrentLanguage = lang;
+	}
+}

@@ -1,0 +1,3 @@
+public enum SquishType {
+	JUMP, FLIPDIR, SMOOCH, SLAM, LAND, KICK, KICKMISS, ENVIRONMENT
+}

@@ -1,0 +1,3 @@
+public enum Surface {
+	None, Ground, Air, Player
+}

@@ -1,0 +1,10 @@
+// Stands in for UnityEngine.Debug: logs to the console; lines are not drawn.
+using System;
+
+namespace UnityEngine {
+	public class Debug {
+		public static void Log (object message) { Console.WriteLine(message == null ? "Null" : message.ToString()); }
+		public static void LogError (object message) { Console.Error.WriteLine(message); }
+		public static void DrawLine (Vector3 start, Vector3 end, Color color, float duration) {}
+	}
+}
