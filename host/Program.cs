@@ -55,6 +55,13 @@ namespace Host {
 			}
 			if (GameManager.gift != null) o.WriteLine("gift owner: " + (GameManager.gift.owner != null ? "id " + GameManager.gift.owner.rewiredPlayerID : "none"));
 			if (GameManager.leader != null) o.WriteLine("leader: id " + GameManager.leader.rewiredPlayerID);
+			if (TransitionManager.instance != null)
+				o.WriteLine("audio: master " + AudioListener.volume.ToString("0.00") + ", music " + TransitionManager.GetMusicVolume().ToString("0.00")
+					+ ", sfx " + AudioManager.sfxVol.ToString("0.00") + ", language " + Lean.Localization.LeanLocalization.CurrentLanguage);
+			SelectGuideFlow guide = UnityEngine.Object.FindObjectOfType<SelectGuideFlow>();
+			ReadyUpper ready = UnityEngine.Object.FindObjectOfType<ReadyUpper>();
+			if (guide != null) o.WriteLine("guide: " + ((TMPro.TextMeshPro)B.Get(guide, "guideText")).text);
+			if (ready != null) o.WriteLine("ready zone: " + ready.readyPlayers.Count + " in, \"" + ready.readyText.text + "\"");
 			o.WriteLine("level seed: " + GamePrefs.levelSeed);
 			if (GameManager.roomList != null && GameManager.roomList.Count > 0)
 				o.WriteLine("rooms: " + string.Join(" ", GameManager.roomList.Where(r => r != null).Select(r => r.name.Replace("(Clone)", ""))));

@@ -10,7 +10,7 @@ public static class ControllerConnectionHandler {
 	public static void Refresh () {
 		int connected = 0;
 		foreach (Rewired.Player p in ReInput.players.Players) {
-			if (p.isPlaying) {
+			if (p.controllers.joystickCount > 0) {
 				connected++;
 			}
 		}

@@ -5,7 +5,7 @@ public class FullscreenToggle : MonoBehaviour
 {
     private Toggle _toggle;
     // Start is called before the first frame update
-    void Start()
+    void Awake()
     {
         _toggle = GetComponent<Toggle>();
         _toggle.isOn = Screen.fullScreen;

@@ -32,7 +32,6 @@ public class Player : MonoBehaviour {
 	[HideInInspector] public bool canControl = true;
 	[HideInInspector] public bool hasGift;
 	[HideInInspector] public int currentRoomIndex;
-	[HideInInspector] public Surface surface = Surface.Air;
 	[HideInInspector] public bool slamming;
 	[HideInInspector] public bool slammingInAir;
 	[HideInInspector] public bool canSlam = true;
@@ -45,6 +44,20 @@ public class Player : MonoBehaviour {
 	[HideInInspector] public int flatgrasses_occupied;
 	[HideInInspector] public int kickTentacleIndex = 1;
 	[HideInInspector] public Vector2 kickOffset;
+
+	Surface _surface = Surface.Air;
+	/// <summary>
+	/// Feet reports the ground below each step. While this player's own movement has it off the
+	/// ground, "nothing below" and ground found while still rising both read as Air, so Air lasts
+	/// from take-off to landing.
+	/// </summary>
+	public Surface surface {
+		get { return _surface; }
+		set {
+			if (!onGround && (value == Surface.None || (value == Surface.Ground && rbody.velocity.y > 0f))) value = Surface.Air;
+			_surface = value;
+		}
+	}
 
 	int direction = 1;
 	public int Direction { get { return direction; } }
@@ -182,8 +195,6 @@ public class Player : MonoBehaviour {
 		}
 		rbody.velocity = v;
 		Move(v * dt);
-
-		if (surface == Surface.None) surface = Surface.Air;
 	}
 
 	static float Approach (float from, float to, float step) {

@@ -50,11 +50,11 @@ public class Room : MonoBehaviour {
             objectLayer.gameObject.SetActive(false);
             // Cached once, so ScatteredDisable always works through the same array even after
             // objects move or change.
-            decalAreas = objectLayer.GetComponentsInChildren<DecalArea>();
+            decalAreas = objectLayer.GetComponentsInChildren<DecalArea>(true);
             for (int i = 0; i < decalAreas.Length; i++) {
                 decalAreas[i].InitStateAtLevelGen(); //stores the state of the area for ScatteredDisable.
             }
-            Flatgrass[] grassTiles = objectLayer.GetComponentsInChildren<Flatgrass>();
+            Flatgrass[] grassTiles = objectLayer.GetComponentsInChildren<Flatgrass>(true);
             for (int i = 0; i < grassTiles.Length; i++) {
                 grassTiles[i].InitStateAtLevelGen(); //stores the state of the area for ScatteredDisable.
             }

@@ -82,10 +82,7 @@ namespace Host {
 		}
 
 		public static GameObject Ui (string name, GameObject parent, params Type[] comps) {
-			GameObject go = new GameObject(name, typeof(RectTransform));
-			if (parent != null) go.transform.parent = parent.transform;
-			foreach (Type t in comps) go.AddComponent(t);
-			return go;
+			return B.Under(new GameObject(name, typeof(RectTransform)), parent, comps);
 		}
 
 		/// <summary>A menu screen: a title and the first element it selects (the first Sel added).</summary>

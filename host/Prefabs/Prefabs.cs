@@ -28,6 +28,8 @@ namespace Host {
 			UnspawnedPlayer = PlayerLoop.MakePrefab(BuildUnspawnedPlayer);
 			TransitionManager = PlayerLoop.MakePrefab(BuildTransitionManager);
 			PauseMenu = PlayerLoop.MakePrefab(PauseMenuPrefab.Build);
+			// Kept inactive as in the scenes: it wakes on the first pause, after UIManager.Start named the scene.
+			PauseMenu.SetActive(false);
 			PlayerPersistence = PlayerLoop.MakePrefab(() => B.Go("PlayerPersistence", null, typeof(PersistentPlayerInfo)));
 		}
 

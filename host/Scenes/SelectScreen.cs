@@ -17,6 +17,7 @@ namespace Host {
 			GameObject level = B.Go("Level");
 			B.Go("Floor", level, typeof(BoxCollider2D)).Layer("Level").At(0, -0.5f);
 			level.transform.Find("Floor").GetComponent<BoxCollider2D>().size = new Vector2(30f, 1f);
+			foreach (float x in new[] { -13.5f, 13.5f }) B.Go("Wall", level, typeof(BoxCollider2D)).Layer("Level").At(x, 5f).GetComponent<BoxCollider2D>().size = new Vector2(1f, 12f);
 
 			GameObject pc = B.Go("PlayerCreator", level, typeof(PlayerAssigner));
 			PlayerCreator creator = pc.Add<PlayerCreator>();

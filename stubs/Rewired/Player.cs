@@ -83,6 +83,8 @@ namespace Rewired {
 
 		public sealed class ControllerHelper {
 			public MapHelper maps { get; private set; }
+			// Joysticks plugged in for this player; the host or a test connects them like devices.
+			public int joystickCount { get; set; }
 
 			internal ControllerHelper (Player player) {
 				maps = new MapHelper(player);

@@ -141,8 +141,9 @@ namespace UnityEngine {
 		}
 	}
 
+	[System.Serializable]
 	public class Gradient {
-		GradientColorKey[] keys = {
+		[SerializeField] GradientColorKey[] keys = {
 			new GradientColorKey { color = Color.white }, new GradientColorKey { color = Color.white }
 		};
 
