@@ -12,16 +12,19 @@ namespace Host {
 	/// A small line format of what a player and physics do, frame by frame ('#' starts a comment, "..." quotes):
 	///   wait N                    run N frames
 	///   waitscene NAME [MAX]      run frames until NAME is the active scene (at most MAX, default 1800)
+	///   waitload NAME [MAX]       run frames until NAME loads anew (a replay of the active scene too)
 	///   press P ACTION / release P ACTION / tap P ACTION (press, release after one frame)   Rewired player P
-	///   axis P ACTION VALUE       e.g. axis 0 "Move Horizontal" 1
+	///   axis P ACTION VALUE [B]   e.g. axis 0 "Move Horizontal" 1; with B, VALUE is along B's mirrored x (a room's way)
+	///   connect P [N]             N controllers (default 1) plugged in for Rewired player P
 	///   keydown KEY / keyup KEY / key KEY (down, up after one frame)   UnityEngine.KeyCode names
 	///   enter A B / exit A B / stay A B    A's collider enters/leaves/stays in B's trigger (both get the message)
 	///   collide A B / uncollide A B         A's collider hits/leaves B's (both get OnCollision*2D)
-	///   pos A X Y                 puts A at world X, Y (physics is not simulated)
+	///   pos A X Y [B]             puts A at world X, Y, or at X, Y in B's space (physics is not simulated)
 	///   click A / slider A V / toggle A on|off / dropdown A I    UI element A is used (its OnUse)
 	///   echo TEXT / print state / show A (its place, components)
 	/// Object paths: "a/b/c" is an active object named a (a clone "a(Clone)" too) and its children; "name#2" the
-	/// second such object; "playerN" the active Player with Rewired id N.
+	/// second such object; "playerN" the active Player with Rewired id N; "roomN" the level's N-th room as spawned (room0 the
+	/// start, room-1 the finish).
 	/// </summary>
 	public class InputScript {
 		readonly List<(int line, string[] words)> steps = new List<(int, string[])>();
@@ -100,6 +103,16 @@ namespace Host {
 					if (SceneManager.GetActiveScene().name != w[1]) throw new ScriptError("scene " + w[1] + " not reached after " + max + " frames");
 					break;
 				}
+				case "waitload": {
+					int max = w.Length > 2 ? Int(w[2]) : 1800, n = 0;
+					bool loaded = false;
+					UnityEngine.Events.UnityAction<Scene, LoadSceneMode> seen = (sc, m) => loaded |= sc.name == w[1];
+					SceneManager.sceneLoaded += seen;
+					while (!loaded && n++ < max) Frames(1);
+					SceneManager.sceneLoaded -= seen;
+					if (!loaded) throw new ScriptError("no load of " + w[1] + " after " + max + " frames");
+					break;
+				}
 				case "press": Rw(w[1]).Press(w[2]); break;
 				case "release": Rw(w[1]).Release(w[2]); break;
 				case "tap": {
@@ -108,7 +121,8 @@ namespace Host {
 					afterNextFrame.Add(() => p.Release(w[2]));
 					break;
 				}
-				case "axis": Rw(w[1]).SetAxis(w[2], Float(w[3])); break;
+				case "axis": Rw(w[1]).SetAxis(w[2], Float(w[3]) * (w.Length > 4 ? Mathf.Sign(Find(w[4]).transform.lossyScale.x) : 1f)); break;
+				case "connect": Rw(w[1]).controllers.joystickCount = w.Length > 2 ? Int(w[2]) : 1; break;
 				case "keydown": Input.Press(Key(w[1])); break;
 				case "keyup": Input.Release(Key(w[1])); break;
 				case "key": {
@@ -122,7 +136,13 @@ namespace Host {
 				case "stay": Contact("OnTriggerStay2D", w[1], w[2], false); break;
 				case "collide": Contact("OnCollisionEnter2D", w[1], w[2], true); break;
 				case "uncollide": Contact("OnCollisionExit2D", w[1], w[2], true); break;
-				case "pos": Find(w[1]).transform.position = new Vector3(Float(w[2]), Float(w[3]), Find(w[1]).transform.position.z); break;
+				case "pos": {
+					Transform t = Find(w[1]).transform;
+					Vector3 p = new Vector3(Float(w[2]), Float(w[3]), 0f);
+					if (w.Length > 4) p = Find(w[4]).transform.TransformPoint(p);
+					t.position = new Vector3(p.x, p.y, t.position.z);
+					break;
+				}
 				case "click": Use(Find(w[1])); break;
 				case "slider": {
 					GameObject go = Find(w[1]);
@@ -144,7 +164,8 @@ namespace Host {
 				}
 				case "show": {
 					GameObject go = Find(w[1]);
-					Out.WriteLine("# " + w[1] + (go.activeInHierarchy ? "" : " (inactive)") + " at " + go.transform.position + ": "
+					Out.WriteLine("# " + w[1] + (go.activeInHierarchy ? "" : " (inactive)") + " at " + go.transform.position
+						+ (go.transform.eulerAngles.z != 0 ? " rot " + go.transform.eulerAngles.z.ToString("0") : "") + (go.transform.localScale != Vector3.one ? " scale " + go.transform.localScale : "") + ": "
 						+ string.Join(", ", go.GetComponents<Component>().Select(c => c.GetType().Name + (c is Behaviour b && !b.enabled ? " (off)" : ""))));
 					break;
 				}
@@ -201,6 +222,11 @@ namespace Host {
 			if (first.StartsWith("player") && int.TryParse(first.Substring(6), out int id)) {
 				Player p = UnityEngine.Object.FindObjectsOfType<Player>().FirstOrDefault(x => x.rewiredPlayerID == id);
 				if (p != null) t = p.transform;
+			} else if (first.StartsWith("room") && int.TryParse(first.Substring(4), out int k)) {
+				RoomSpawner level = UnityEngine.Object.FindObjectOfType<RoomSpawner>();
+				Room[] rooms = level != null ? level.GetComponentsInChildren<Room>() : new Room[0];
+				if (k < 0) k += rooms.Length;
+				if (k >= 0 && k < rooms.Length) t = rooms[k].transform;
 			} else {
 				int nth = 1, hash = first.IndexOf('#');
 				if (hash > 0) {

@@ -46,25 +46,35 @@ namespace Host {
 			o.WriteLine("scene: " + SceneManager.GetActiveScene().name);
 			Player[] players = UnityEngine.Object.FindObjectsOfType<Player>().OrderBy(p => p.rewiredPlayerID).ToArray();
 			o.WriteLine("players: " + players.Length + " active" + (PlayerCreator.joinedPlayers.Count > 0 && SceneManager.GetActiveScene().name == "SELECT_SCREEN" ? ", " + PlayerCreator.joinedPlayers.Count + " joined" : "")
-				+ ", persistent " + PersistentPlayerInfo.numPlayers + " [" + string.Join(", ", PersistentPlayerInfo.controllers) + "]");
+				+ ", persistent " + PersistentPlayerInfo.numPlayers + " [" + string.Join(", ", PersistentPlayerInfo.controllers) + "] hats [" + string.Join(", ", PersistentPlayerInfo.hatIndices) + "]");
 			foreach (Player p in players) {
 				Vector3 pos = p.transform.position;
 				o.WriteLine("  " + p.name + " id " + p.rewiredPlayerID + " at (" + pos.x.ToString("0.0") + ", " + pos.y.ToString("0.0") + ")"
 					+ " colour " + Hex(p.headColor) + " hat " + p.hat.GetHatIndex() + " room " + p.currentRoomIndex
 					+ (p.alive ? "" : " dead") + (p.hasGift ? " has gift" : ""));
 			}
-			if (GameManager.gift != null) o.WriteLine("gift owner: " + (GameManager.gift.owner != null ? "id " + GameManager.gift.owner.rewiredPlayerID : "none"));
-			if (GameManager.leader != null) o.WriteLine("leader: id " + GameManager.leader.rewiredPlayerID);
+			if (GameManager.gift != null) o.WriteLine("gift owner: " + (GameManager.gift.owner != null ? "id " + GameManager.gift.owner.rewiredPlayerID : "none")
+				+ (GameManager.gift.alive && GameManager.gift.initialized ? ", at " + GameManager.gift.transform.position + " scale " + GameManager.gift.transform.localScale.y.ToString("0.00") : ", not in play"));
+			if (GameManager.leader != null) o.WriteLine("leader: id " + GameManager.leader.rewiredPlayerID + ", camera at " + Camera.main.transform.position + " size " + Camera.main.orthographicSize.ToString("0.0"));
+			if (GameManager.instance != null && GameManager.dummyHead != null) o.WriteLine("round: " + (GameManager.gameStarted ? "started" : "not started") + (Time.timeScale == 0 ? ", paused" : "") + (GameManager.won ? ", won" : "")
+				+ ", dead [" + string.Join(", ", GameManager.deadPlayers.Select(p => p.rewiredPlayerID)) + "], finished " + GameManager.NumFinishedPlayers
+				+ ", dummy head " + (GameManager.dummyHead.isEnabled ? "up at " + GameManager.dummyHead.transform.position : "hidden")
+				+ (GameManager.partyRoom != null && GameManager.partyRoom.resultsText.gameObject.activeSelf ? ", results \"" + GameManager.partyRoom.resultsText.text.Replace("\n", " ").Trim() + "\"" : "")
+				+ (GameManager.canNewLevel ? ", Jump for a new level, Dash to select" : ""));
 			if (TransitionManager.instance != null)
 				o.WriteLine("audio: master " + AudioListener.volume.ToString("0.00") + ", music " + TransitionManager.GetMusicVolume().ToString("0.00")
-					+ ", sfx " + AudioManager.sfxVol.ToString("0.00") + ", language " + Lean.Localization.LeanLocalization.CurrentLanguage);
+					+ ", sfx " + AudioManager.sfxVol.ToString("0.00") + ", language " + Lean.Localization.LeanLocalization.CurrentLanguage
+					+ (UnityEngine.Object.FindObjectOfType<ContinuousAudio>() is ContinuousAudio ca ? ", loop " + ca.GetComponent<AudioSource>().volume.ToString("0.00") : ""));
 			SelectGuideFlow guide = UnityEngine.Object.FindObjectOfType<SelectGuideFlow>();
 			ReadyUpper ready = UnityEngine.Object.FindObjectOfType<ReadyUpper>();
 			if (guide != null) o.WriteLine("guide: " + ((TMPro.TextMeshPro)B.Get(guide, "guideText")).text);
 			if (ready != null) o.WriteLine("ready zone: " + ready.readyPlayers.Count + " in, \"" + ready.readyText.text + "\"");
 			o.WriteLine("level seed: " + GamePrefs.levelSeed);
-			if (GameManager.roomList != null && GameManager.roomList.Count > 0)
-				o.WriteLine("rooms: " + string.Join(" ", GameManager.roomList.Where(r => r != null).Select(r => r.name.Replace("(Clone)", ""))));
+			RoomSpawner level = UnityEngine.Object.FindObjectOfType<RoomSpawner>();
+			if (level != null) o.WriteLine("level: " + string.Join(" ", level.GetComponentsInChildren<Room>().Select(r => r.name.Replace("(Clone)", "") + (r.transform.localScale.x < 0 ? "<" : "")
+				+ "@" + (r.transform.position.x / 40) + "," + (r.transform.position.y / 20) + (r.objectLayer != null && r.objectLayer.gameObject.activeSelf ? "*" : ""))) + "  (< mirrored, * awake)");
+			if (GameManager.roomList != null && GameManager.roomList.Any(r => r != null))
+				o.WriteLine("rooms reached: " + string.Join(" ", GameManager.roomList.Where(r => r != null).Select(r => r.name.Replace("(Clone)", ""))));
 		}
 
 		static string Hex (Color c) {

@@ -141,7 +141,7 @@ public class TransitionManager : MonoBehaviour
 		{
 			for (int i = 0; i < PersistentPlayerInfo.numPlayers; i++)
 			{
-				Rewired.Player p =  ReInput.players.GetPlayer(i);
+				Rewired.Player p =  ReInput.players.GetPlayer(PersistentPlayerInfo.controllers[i]);
 				
 				if (p.GetButtonDown("Jump"))
 				{

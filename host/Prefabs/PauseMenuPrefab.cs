@@ -21,6 +21,8 @@ namespace Host {
 			Sel("Options", general, go => Menu(go).SelectScreen(Find(go, "Options")));
 			Sel("ExitToMenu", general, go => Menu(go).Exit2Menu());
 			Sel("ExitToSelection", general, go => Menu(go).Exit2Selection());
+			// Hidden until OnEnable shows it: the start screen opens straight into Options.
+			general.SetActive(false);
 
 			GameObject options = Screen("Options", root);
 			Sel("Audio", options, go => Menu(go).SelectScreen(Find(go, "Audio")));

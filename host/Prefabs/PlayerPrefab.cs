@@ -56,6 +56,9 @@ namespace Host {
 			sc.radius = 0.6f;
 			sc.isTrigger = true;
 			p.squishHitbox = squish.Add<SquishHitbox>();
+			CircleCollider2D catcher = B.Go("PresentCatcher", root).Tag("PresentCatcher").Layer("Player").At(0, 0.5f).Add<CircleCollider2D>();
+			catcher.radius = 0.7f;
+			catcher.isTrigger = true;
 			Sensor(root, "LedgeBody", 0f).Add<LedgeBody>();
 			Sensor(root, "LedgeHead", 0.7f).Add<LedgeHead>();
 

@@ -74,6 +74,13 @@ namespace Host {
 			Set(rs, "CCU_OVERRIDE", List());
 			Set(rs, "START_OVERRIDE", List());
 
+			// A looping source kept across loads; nothing in the scripts calls its Init, so the scene does.
+			if (Object.FindObjectOfType<ContinuousAudio>() == null) {
+				GameObject loop = Obj("LOOP");
+				loop.AddComponent<AudioSource>().loop = true;
+				loop.AddComponent<ContinuousAudio>().Init(new[] { B.Clip("festival_loop") }, 0.5f);
+			}
+
 			UIManager ui = Prefabs.UI();
 			Set(ui, "newLevelInstructions", SvgChild(ui.transform, "NEW LEVEL INSTRUCTIONS").transform);
 		}

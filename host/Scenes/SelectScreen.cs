@@ -19,6 +19,12 @@ namespace Host {
 			level.transform.Find("Floor").GetComponent<BoxCollider2D>().size = new Vector2(30f, 1f);
 			foreach (float x in new[] { -13.5f, 13.5f }) B.Go("Wall", level, typeof(BoxCollider2D)).Layer("Level").At(x, 5f).GetComponent<BoxCollider2D>().size = new Vector2(1f, 12f);
 
+			// Before the PlayerAssigner, so the instructions start (showing Steam) before it signals the controllers.
+			GameObject ci = B.Go("ControllerInstructions", level);
+			SelectScreenControllerInstructions sci = ci.Add<SelectScreenControllerInstructions>();
+			sci.controller_steam = B.Go("Steam", ci);
+			sci.controller_switch_single = B.Go("SwitchSingle", ci);
+			sci.controller_switch_both = B.Go("SwitchBoth", ci);
 			GameObject pc = B.Go("PlayerCreator", level, typeof(PlayerAssigner));
 			PlayerCreator creator = pc.Add<PlayerCreator>();
 			SpawnPoint[] statuses = new SpawnPoint[4];
@@ -53,11 +59,6 @@ namespace Host {
 			ru.Set("nrc", notReady.Add<NotReadyChecker>());
 
 			Guide(level);
-			GameObject ci = B.Go("ControllerInstructions", level);
-			SelectScreenControllerInstructions sci = ci.Add<SelectScreenControllerInstructions>();
-			sci.controller_steam = B.Go("Steam", ci);
-			sci.controller_switch_single = B.Go("SwitchSingle", ci);
-			sci.controller_switch_both = B.Go("SwitchBoth", ci);
 		}
 
 		/// <summary>The phrases the game asks Lean.Localization for, per language.</summary>

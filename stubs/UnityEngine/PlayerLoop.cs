@@ -62,8 +62,10 @@ namespace UnityEngine {
 		}
 
 		public static void Reset () {
-			foreach (GameObject go in objects.ToArray())
-				if (!go.destroyed && go.tr.parentT is null) DestroyNow(go);
+			// Teardown can make new objects (OnDisable starting a tween), so destroy until none is left.
+			while (objects.Exists(go => !go.destroyed && go.tr.parentT is null))
+				foreach (GameObject go in objects.ToArray())
+					if (!go.destroyed && go.tr.parentT is null) DestroyNow(go);
 			objects.Clear(); behaviours.Clear(); coroutines.Clear(); invokes.Clear();
 			doomed.Clear(); scenes.Clear(); loads.Clear();
 			holding = 0; prefabDepth = 0; inEndOfFrame = false;
