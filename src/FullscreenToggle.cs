@@ -4,7 +4,6 @@ using UnityEngine.UI;
 public class FullscreenToggle : MonoBehaviour
 {
     private Toggle _toggle;
-    // Start is called before the first frame update
     void Awake()
     {
         _toggle = GetComponent<Toggle>();
