@@ -6,7 +6,7 @@ using UnityEngine.SceneManagement;
 
 namespace Host {
 	/// <summary>
-	/// dotnet run --project host -- SCRIPT [--seed N]: loads SPLASH, runs the input script frame by frame, prints what
+	/// dotnet run --project host -- SCRIPT [--seed N] [--idle-timeout]: loads SPLASH, runs the input script frame by frame, prints what
 	/// the game prints, each scene loaded, and the state at the end. --seed seeds Random for the whole run and makes
 	/// N the first level's seed.
 	/// </summary>
@@ -18,10 +18,11 @@ namespace Host {
 					int seed = int.Parse(args[++i]);
 					UnityEngine.Random.InitState(seed);
 					Boot.FirstLevelSeed = seed;
-				} else script = args[i];
+				} else if (args[i] == "--idle-timeout") GameMain.IdleTimeout = true;
+				else script = args[i];
 			}
 			if (script == null || !File.Exists(script)) {
-				Console.Error.WriteLine("usage: Host <input script> [--seed N]");
+				Console.Error.WriteLine("usage: Host <input script> [--seed N] [--idle-timeout]");
 				return 2;
 			}
 			InputScript input = InputScript.Load(script);
@@ -51,10 +52,11 @@ namespace Host {
 				Vector3 pos = p.transform.position;
 				o.WriteLine("  " + p.name + " id " + p.rewiredPlayerID + " at (" + pos.x.ToString("0.0") + ", " + pos.y.ToString("0.0") + ")"
 					+ " colour " + Hex(p.headColor) + " hat " + p.hat.GetHatIndex() + " room " + p.currentRoomIndex
-					+ (p.alive ? "" : " dead") + (p.hasGift ? " has gift" : ""));
+					+ (p.alive ? "" : " dead") + (p.hasGift ? " has gift" : "") + (p.Boosting ? " boosting" : "") + (p.isInked ? " inked" : "") + (p.canControl ? "" : " no control")
+					+ " v " + p.rbody.velocity);
 			}
 			if (GameManager.gift != null) o.WriteLine("gift owner: " + (GameManager.gift.owner != null ? "id " + GameManager.gift.owner.rewiredPlayerID : "none")
-				+ (GameManager.gift.alive && GameManager.gift.initialized ? ", at " + GameManager.gift.transform.position + " scale " + GameManager.gift.transform.localScale.y.ToString("0.00") : ", not in play"));
+				+ (GameManager.gift.alive && GameManager.gift.initialized ? ", at " + GameManager.gift.transform.position + " scale " + GameManager.gift.transform.localScale.y.ToString("0.00") + (GameManager.gift.Free ? " free v " + GameManager.gift.rbody.velocity : "") : ", not in play"));
 			if (GameManager.leader != null) o.WriteLine("leader: id " + GameManager.leader.rewiredPlayerID + ", camera at " + Camera.main.transform.position + " size " + Camera.main.orthographicSize.ToString("0.0"));
 			if (GameManager.instance != null && GameManager.dummyHead != null) o.WriteLine("round: " + (GameManager.gameStarted ? "started" : "not started") + (Time.timeScale == 0 ? ", paused" : "") + (GameManager.won ? ", won" : "")
 				+ ", dead [" + string.Join(", ", GameManager.deadPlayers.Select(p => p.rewiredPlayerID)) + "], finished " + GameManager.NumFinishedPlayers
@@ -70,6 +72,9 @@ namespace Host {
 			if (guide != null) o.WriteLine("guide: " + ((TMPro.TextMeshPro)B.Get(guide, "guideText")).text);
 			if (ready != null) o.WriteLine("ready zone: " + ready.readyPlayers.Count + " in, \"" + ready.readyText.text + "\"");
 			o.WriteLine("level seed: " + GamePrefs.levelSeed);
+			string[] got = new[] { "AXED", "BLIND_LUCK", "DOUBLE_KNOCKOUT", "HANGTIME", "HOG", "PACIFIST", "QUICK_FEET", "SMOOCHUAL", "THIEF" }
+				.Where(a => Steamworks.SteamUserStats.GetAchievement(a, out bool on) && on).ToArray();
+			if (got.Length > 0) o.WriteLine("achievements: " + string.Join(" ", got));
 			RoomSpawner level = UnityEngine.Object.FindObjectOfType<RoomSpawner>();
 			if (level != null) o.WriteLine("level: " + string.Join(" ", level.GetComponentsInChildren<Room>().Select(r => r.name.Replace("(Clone)", "") + (r.transform.localScale.x < 0 ? "<" : "")
 				+ "@" + (r.transform.position.x / 40) + "," + (r.transform.position.y / 20) + (r.objectLayer != null && r.objectLayer.gameObject.activeSelf ? "*" : ""))) + "  (< mirrored, * awake)");

@@ -37,12 +37,12 @@ public class FrontTests {
 			.Select(l => l.Split('\t')).ToDictionary(w => w[0], w => float.Parse(w[1], CultureInfo.InvariantCulture));
 	}
 
-	static bool Achieved (string name) {
+	internal static bool Achieved (string name) {
 		Steamworks.SteamUserStats.GetAchievement(name, out bool got);
 		return got;
 	}
 
-	static void ClearAchievements () {
+	internal static void ClearAchievements () {
 		((HashSet<string>)typeof(Steamworks.SteamUserStats).GetField("achieved", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
 	}
 

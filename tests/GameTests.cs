@@ -343,4 +343,28 @@ public class GameTests {
 		World.Run("tap 1 Dash\nwaitscene SELECT_SCREEN 300");
 		Assert.Equal(-1, PersistentPlayerInfo.numPlayers);
 	}
+
+	[Fact]
+	public void LevelObjects_FlatgrassSlowsBoosterLaunchesSeedSwitchInksSlamTargetMovesBlindLuck () {
+		FrontTests.ClearAchievements();
+		Begin();
+		Player a = P(0), b = P(1);
+		World.Run("pos player0 0 -8.6 room1\nenter player0/SquishHitbox room1\nwait 60\nenter player0/SquishHitbox room1/Objects/Flatgrass(Clone)\naxis 0 \"Move Horizontal\" 1\nwait 30");
+		Assert.Equal(1, a.flatgrasses_occupied);
+		Assert.Equal(5, Mathf.Abs(a.rbody.velocity.x), 2);
+		World.Run("axis 0 \"Move Horizontal\" 0\nexit player0/SquishHitbox room1/Objects/Flatgrass(Clone)\nenter player0/SquishHitbox room1/Objects/Booster(Clone)");
+		Assert.Equal(0, a.flatgrasses_occupied);
+		Assert.True(a.Boosting);
+		Vector2 up = World.Find("room1/Objects/Booster(Clone)/Graphic").transform.up;
+		Assert.InRange(a.rbody.velocity.magnitude, 25, 35);
+		Assert.InRange(Vector2.Dot(up, a.rbody.velocity.normalized), 0.999f, 1.001f);
+		World.Run("pos player0 0 -8.6 room5\npos player1 -1.2 -8.6 room5\nenter player0/SquishHitbox room5\nwait 60\nenter player1/SquishHitbox room5/Objects/SeedSwitch(Clone)");
+		Assert.True(b.isInked);
+		Transform target = Rooms()[5].GetComponentsInChildren<SlamSwitchTarget>().Single().transform;
+		float y = target.localPosition.y;
+		Until(() => target.localPosition.y > y + 2.99f, 200);
+		World.Run("pos player0 0 -8.6 room5\npos player1 -1.2 -8.6 room5\nwait 2\ntap 1 Kick\nwait 8\nenter player0/PresentCatcher GIFT");
+		Assert.True(FrontTests.Achieved("BLIND_LUCK"));
+		Until(() => !b.isInked, 200);
+	}
 }
