@@ -124,7 +124,7 @@ public sealed class GoTween : AbstractGoTween {
 public abstract class AbstractGoTweenCollection : AbstractGoTween {
 	internal readonly List<KeyValuePair<float, AbstractGoTween>> items = new List<KeyValuePair<float, AbstractGoTween>>();
 
-	protected AbstractGoTweenCollection (GoTweenCollectionConfig config) {
+	internal AbstractGoTweenCollection (GoTweenCollectionConfig config) {
 		iterations = config.iterations;
 		loopType = config.loopType;
 	}

@@ -5,9 +5,9 @@ using UnityEngine;
 
 public enum GoEaseType { Linear, SineOut, SineInOut, CubicIn, CircInOut, ExpoIn, ExpoOut, ExpoInOut, BackOut, BackInOut, ElasticOut }
 
-public enum GoLoopType { RestartFromBeginning, PingPong }
+public enum GoLoopType { PingPong = 1 }
 
-public enum GoUpdateType { Update, TimeScaleIndependentUpdate }
+public enum GoUpdateType { TimeScaleIndependentUpdate = 1 }
 
 public class GoTweenConfig {
 	internal readonly List<AbstractTweenProperty> properties = new List<AbstractTweenProperty>();

@@ -12,7 +12,6 @@ namespace Rewired.UI.ControlMapper {
 
 		public Color disabledHighlightedColor {
 			get { return _disabledHighlightedColor; }
-			set { _disabledHighlightedColor = value; }
 		}
 	}
 }

@@ -9,5 +9,5 @@ namespace Rewired.Platforms {
 
 namespace Rewired.Platforms.Custom {
 	// Empty: the namespace only has to exist for `using Rewired.Platforms.Custom;`.
-	public static class CustomPlatformMarker { }
+	internal static class CustomPlatformMarker { }
 }

@@ -13,14 +13,10 @@ namespace Rewired {
 		readonly Dictionary<string, ActionState> states = new Dictionary<string, ActionState>();
 		readonly HashSet<int> disabledCategories = new HashSet<int>();
 
-		public int id { get; private set; }
-		public string name { get; private set; }
 		public bool isPlaying { get; set; }
 		public ControllerHelper controllers { get; private set; }
 
-		internal Player (int id) {
-			this.id = id;
-			name = "Player" + id;
+		internal Player () {
 			controllers = new ControllerHelper(this);
 			Reset();
 		}

@@ -31,7 +31,7 @@ namespace Rewired {
 			readonly List<Player> list = new List<Player>();
 
 			internal PlayerHelper () {
-				for (int i = 0; i < 4; i++) list.Add(new Player(i));
+				for (int i = 0; i < 4; i++) list.Add(new Player());
 			}
 
 			public IList<Player> Players { get { return list; } }

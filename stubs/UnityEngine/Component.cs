@@ -6,7 +6,7 @@ namespace UnityEngine {
 		public GameObject gameObject { get { return go; } }
 		public Transform transform { get { return go.tr; } }
 		public override string name { get { return go.name; } set { go.name = value; } }
-		public string tag { get { return go.tag; } set { go.tag = value; } }
+		public string tag { get { return go.tag; } }
 
 		public bool CompareTag (string tag) { return go.CompareTag(tag); }
 		public T GetComponent<T> () { return go.GetComponent<T>(); }
@@ -14,6 +14,5 @@ namespace UnityEngine {
 		public T GetComponentInChildren<T> (bool includeInactive = false) { return go.GetComponentInChildren<T>(includeInactive); }
 		public T[] GetComponentsInChildren<T> (bool includeInactive = false) { return go.GetComponentsInChildren<T>(includeInactive); }
 		public T GetComponentInParent<T> () { return go.GetComponentInParent<T>(); }
-		public void SendMessage (string methodName, object value = null) { go.SendMessage(methodName, value); }
 	}
 }

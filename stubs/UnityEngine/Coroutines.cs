@@ -24,7 +24,6 @@ namespace UnityEngine {
 
 		internal MonoBehaviour owner;
 		internal IEnumerator routine;
-		internal string method;
 		internal bool done;
 		Coroutine waiter;
 		Wait wait;
@@ -33,21 +32,21 @@ namespace UnityEngine {
 		double until;
 		AsyncOperation op;
 
-		internal static Coroutine Start (MonoBehaviour owner, IEnumerator routine, string method) {
+		internal static Coroutine Start (MonoBehaviour owner, IEnumerator routine) {
 			if (routine == null) return null;
 			if (owner.destroyed || !owner.go.activeInHierarchy) {
 				Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
 				return null;
 			}
-			Coroutine c = new Coroutine { owner = owner, routine = routine, method = method };
+			Coroutine c = new Coroutine { owner = owner, routine = routine };
 			PlayerLoop.coroutines.Add(c);
 			c.Advance();
 			return c;
 		}
 
-		internal static void StopAll (MonoBehaviour owner, string method) {
+		internal static void StopAll (MonoBehaviour owner) {
 			foreach (Coroutine c in PlayerLoop.coroutines)
-				if (ReferenceEquals(c.owner, owner) && (method == null || c.method == method)) c.done = true;
+				if (ReferenceEquals(c.owner, owner)) c.done = true;
 		}
 
 		// One pass: the frame's resumption after Update, or the end-of-frame one.
@@ -91,7 +90,7 @@ namespace UnityEngine {
 				else if (y is WaitForEndOfFrame) wait = Wait.EndOfFrame;
 				else if (y is AsyncOperation ao) { wait = Wait.Async; op = ao; }
 				else if (y is Coroutine || y is IEnumerator) {
-					Coroutine child = y as Coroutine ?? Start(owner, (IEnumerator)y, null);
+					Coroutine child = y as Coroutine ?? Start(owner, (IEnumerator)y);
 					// A child that has already finished lets this one go on at once.
 					if (child == null || child.done) continue;
 					child.waiter = this;

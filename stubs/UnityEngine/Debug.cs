@@ -3,8 +3,8 @@ using System;
 
 namespace UnityEngine {
 	public class Debug {
-		public static void Log (object message) { Console.WriteLine(message == null ? "Null" : message.ToString()); }
-		public static void LogError (object message) { Console.Error.WriteLine(message); }
+		internal static void Log (object message) { Console.WriteLine(message == null ? "Null" : message.ToString()); }
+		internal static void LogError (object message) { Console.Error.WriteLine(message); }
 		public static void DrawLine (Vector3 start, Vector3 end, Color color, float duration) {}
 	}
 }

@@ -1,9 +1,4 @@
-// Stand-in for UnityEngine.Events (UnityAction) and UnityEngine.ScriptableObject.
+// Stand-in for UnityEngine.Events (UnityAction).
 namespace UnityEngine.Events {
 	public delegate void UnityAction<T0, T1> (T0 arg0, T1 arg1);
-}
-
-namespace UnityEngine {
-	public class ScriptableObject : Object {
-	}
 }

@@ -52,7 +52,7 @@ namespace UnityEngine {
 
 		internal void Deactivate () {
 			foreach (Component c in comps.ToArray())
-				if (c is MonoBehaviour mb) { mb.Disable(); Coroutine.StopAll(mb, null); }
+				if (c is MonoBehaviour mb) { mb.Disable(); Coroutine.StopAll(mb); }
 			foreach (Transform ch in tr.children.ToArray()) if (ch.go.self) ch.go.Deactivate();
 		}
 
@@ -61,7 +61,6 @@ namespace UnityEngine {
 				if (!go.destroyed && go.tag == tag && go.activeInHierarchy) return go;
 			return null;
 		}
-		public static GameObject FindGameObjectWithTag (string tag) { return FindWithTag(tag); }
 
 		public T AddComponent<T> () where T : Component { return (T)AddComponent(typeof(T)); }
 
@@ -115,7 +114,7 @@ namespace UnityEngine {
 			return default(T);
 		}
 
-		public T[] GetComponentsInChildren<T> (bool includeInactive = false) {
+		internal T[] GetComponentsInChildren<T> (bool includeInactive = false) {
 			List<T> l = new List<T>();
 			Collect(l, includeInactive);
 			return l.ToArray();

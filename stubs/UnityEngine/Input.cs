@@ -2,7 +2,7 @@
 using System.Collections.Generic;
 
 namespace UnityEngine {
-	public enum KeyCode { None = 0, M = 109, LeftShift = 304 }
+	public enum KeyCode { M = 109, LeftShift = 304 }
 
 	public class Input {
 		static readonly Dictionary<KeyCode, int> downFrame = new Dictionary<KeyCode, int>();

@@ -97,15 +97,15 @@ namespace UnityEngine {
 	}
 
 	public struct Vector4 {
-		public float x, y, z, w;
+		internal float x, y, z, w;
 
-		public Vector4 (float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
+		internal Vector4 (float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
 	}
 
 	public struct Quaternion {
-		public float x, y, z, w;
+		internal float x, y, z, w;
 
-		public Quaternion (float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
+		internal Quaternion (float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
 
 		public static Quaternion identity { get { return new Quaternion(0f, 0f, 0f, 1f); } }
 
@@ -250,13 +250,13 @@ namespace UnityEngine {
 	}
 
 	public struct Bounds {
-		public Vector3 center { get; set; }
+		internal Vector3 center { get; set; }
 		public Vector3 size { get; set; }
 
 		public Bounds (Vector3 center, Vector3 size) { this.center = center; this.size = size; }
 
-		public Vector3 min { get { return center - size * 0.5f; } }
-		public Vector3 max { get { return center + size * 0.5f; } }
+		internal Vector3 min { get { return center - size * 0.5f; } }
+		internal Vector3 max { get { return center + size * 0.5f; } }
 
 		public void Encapsulate (Bounds bounds) {
 			Vector3 lo = Vector3.Min(min, bounds.min), hi = Vector3.Max(max, bounds.max);

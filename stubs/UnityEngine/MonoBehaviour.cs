@@ -38,25 +38,21 @@ namespace UnityEngine {
 			if (Msg.Call(this, "Start") is IEnumerator e) StartCoroutine(e);
 		}
 
-		public Coroutine StartCoroutine (IEnumerator routine) { return Coroutine.Start(this, routine, null); }
+		public Coroutine StartCoroutine (IEnumerator routine) { return Coroutine.Start(this, routine); }
 
 		public Coroutine StartCoroutine (string methodName) {
 			MethodInfo m = Msg.Find(GetType(), methodName, 0);
 			if (m == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
-			return Coroutine.Start(this, Msg.Invoke(this, m, null) as IEnumerator, methodName);
+			return Coroutine.Start(this, Msg.Invoke(this, m, null) as IEnumerator);
 		}
 
 		public void StopCoroutine (Coroutine routine) { if (routine != null) routine.done = true; }
-		public void StopCoroutine (string methodName) { Coroutine.StopAll(this, methodName); }
-		public void StopAllCoroutines () { Coroutine.StopAll(this, null); }
+		public void StopAllCoroutines () { Coroutine.StopAll(this); }
 
-		public void Invoke (string methodName, float time) { AddInvoke(methodName, time, 0f, false); }
-		public void InvokeRepeating (string methodName, float time, float repeatRate) { AddInvoke(methodName, time, repeatRate, true); }
-
-		void AddInvoke (string methodName, float time, float rate, bool repeat) {
+		public void InvokeRepeating (string methodName, float time, float rate) {
 			MethodInfo m = Msg.Find(GetType(), methodName, 0);
 			if (m == null) { Debug.LogError("Trying to Invoke method: " + GetType().Name + "." + methodName + " couldn't be called."); return; }
-			PlayerLoop.invokes.Add(new Invocation { mb = this, m = m, at = Time.t + time, rate = rate, repeat = repeat });
+			PlayerLoop.invokes.Add(new Invocation { mb = this, m = m, at = Time.t + time, rate = rate });
 		}
 
 		public void CancelInvoke () {
@@ -69,7 +65,7 @@ namespace UnityEngine {
 		internal MethodInfo m;
 		internal double at;
 		internal float rate;
-		internal bool repeat, done;
+		internal bool done;
 	}
 
 	// Finds and calls script methods by name, private ones and those of base scripts included.

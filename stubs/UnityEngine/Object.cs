@@ -29,7 +29,6 @@ namespace UnityEngine {
 
 		public static bool operator == (Object x, Object y) { return Same(x, y); }
 		public static bool operator != (Object x, Object y) { return !Same(x, y); }
-		public static implicit operator bool (Object o) { return !(o is null) && !o.destroyed; }
 
 		public static T Instantiate<T> (T original) where T : Object {
 			return (T)Cloner.Clone(original, null, false, default(Vector3), default(Quaternion));
@@ -44,9 +43,8 @@ namespace UnityEngine {
 			return (T)Cloner.Clone(original, parent, true, position, rotation);
 		}
 
-		public static void Destroy (Object obj) { Destroy(obj, 0f); }
-		public static void Destroy (Object obj, float t) {
-			if (!(obj is null)) PlayerLoop.QueueDestroy(obj, t);
+		public static void Destroy (Object obj) {
+			if (!(obj is null)) PlayerLoop.QueueDestroy(obj, 0f);
 		}
 
 		public static void DontDestroyOnLoad (Object target) {

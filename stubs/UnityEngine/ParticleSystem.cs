@@ -3,21 +3,19 @@ namespace UnityEngine {
 	public sealed class ParticleSystem : Component {
 		float duration = 5f;
 		Color startColor = Color.white;
-		bool playing;
 
 		public float time { get; set; }
 
 		public MainModule main { get { return new MainModule(this); } }
 
-		public void Play () { playing = true; }
+		public void Play () { }
 
-		public void Pause () { playing = false; }
+		public void Pause () { }
 
 		public void Simulate (float t, bool withChildren, bool restart) {
 			foreach (ParticleSystem ps in withChildren ? GetComponentsInChildren<ParticleSystem>() : new[] { this }) {
 				if (restart) ps.time = 0f;
 				ps.time += t;
-				ps.playing = false;
 			}
 		}
 

@@ -93,7 +93,6 @@ namespace UnityEngine {
 
 	public class Collider2D : Behaviour {
 		public bool isTrigger { get; set; }
-		public Vector2 offset { get; set; }
 
 		public Bounds bounds {
 			get {
@@ -123,7 +122,7 @@ namespace UnityEngine {
 		public Vector2 size { get; set; } = new Vector2(1f, 1f);
 
 		internal override bool GetShape (out Shape2D shape) {
-			shape = BoxShape(offset, size);
+			shape = BoxShape(Vector2.zero, size);
 			return true;
 		}
 	}
@@ -134,7 +133,7 @@ namespace UnityEngine {
 		internal override bool GetShape (out Shape2D shape) {
 			Vector3 s = transform.lossyScale;
 			float scale = System.Math.Max(System.Math.Abs(s.x), System.Math.Abs(s.y));
-			shape = Shape2D.Circle(transform.TransformPoint(offset), radius * scale);
+			shape = Shape2D.Circle(transform.TransformPoint(Vector3.zero), radius * scale);
 			return true;
 		}
 	}
@@ -157,7 +156,7 @@ namespace UnityEngine {
 			if (path.Length == 0) return false;
 			float minX = float.MaxValue, minY = float.MaxValue, maxX = float.MinValue, maxY = float.MinValue;
 			foreach (Vector2 p in path) {
-				Vector3 w = transform.TransformPoint(p + offset);
+				Vector3 w = transform.TransformPoint(p);
 				minX = System.Math.Min(minX, w.x); maxX = System.Math.Max(maxX, w.x);
 				minY = System.Math.Min(minY, w.y); maxY = System.Math.Max(maxY, w.y);
 			}

@@ -72,8 +72,6 @@ namespace UnityEngine {
 
 		public static bool HasKey (string key) { return Values.ContainsKey(key); }
 
-		public static float GetFloat (string key) { return GetFloat(key, 0f); }
-
 		public static float GetFloat (string key, float defaultValue) {
 			return Values.TryGetValue(key, out float f) ? f : defaultValue;
 		}

@@ -16,11 +16,6 @@ namespace UnityEngine {
 		internal static int holding, prefabDepth;
 		internal static bool inEndOfFrame;
 
-		// Exceptions thrown by game code during messages and coroutines (logged, as Unity does, and kept here).
-		public static readonly List<Exception> Exceptions = new List<Exception>();
-
-		public static event Action FrameStarted;
-
 		public static void AddScene (string name, Action build) { scenes.Add((name, build)); }
 
 		public static void LoadFirstScene (string name) {
@@ -40,7 +35,6 @@ namespace UnityEngine {
 		public static void Step (int frames = 1) {
 			for (int f = 0; f < frames; f++) {
 				Time.NextFrame();
-				FrameStarted?.Invoke();
 				RunStarts();
 				if (Time.timeScale != 0f) Each(b => b.fixedUpdate);
 				RunStarts();
@@ -56,11 +50,6 @@ namespace UnityEngine {
 			}
 		}
 
-		public static void Quit () {
-			foreach (MonoBehaviour b in behaviours.ToArray())
-				if (!b.destroyed && b.go.activeInHierarchy) Msg.Call(b, "OnApplicationQuit");
-		}
-
 		public static void Reset () {
 			// Teardown can make new objects (OnDisable starting a tween), so destroy until none is left.
 			while (objects.Exists(go => !go.destroyed && go.tr.parentT is null))
@@ -71,13 +60,11 @@ namespace UnityEngine {
 			holding = 0; prefabDepth = 0; inEndOfFrame = false;
 			SceneManager.active = default(Scene);
 			Time.Reset();
-			Exceptions.Clear();
 		}
 
 		internal static void LogException (Exception e) {
 			if (e is TargetInvocationException t && t.InnerException != null) e = t.InnerException;
 			Console.Error.WriteLine(e);
-			Exceptions.Add(e);
 		}
 
 		static void Each (Func<MonoBehaviour, Action> pick) {
@@ -111,7 +98,7 @@ namespace UnityEngine {
 			for (int i = 0; i < n; i++) {
 				Invocation v = invokes[i];
 				if (v.done || v.mb.destroyed || Time.t + 1e-5 < v.at) continue;
-				if (v.repeat) v.at += v.rate; else v.done = true;
+				v.at += v.rate;
 				Msg.Invoke(v.mb, v.m, null);
 			}
 			invokes.RemoveAll(v => v.done || v.mb.destroyed);
@@ -157,7 +144,7 @@ namespace UnityEngine {
 
 		static void Retire (MonoBehaviour mb) {
 			mb.Disable();
-			Coroutine.StopAll(mb, null);
+			Coroutine.StopAll(mb);
 			mb.CancelInvoke();
 			if (mb.awoken) Msg.Call(mb, "OnDestroy");
 		}

@@ -10,7 +10,6 @@ namespace UnityEngine {
 		public static float unscaledDeltaTime { get { return Frame; } }
 		public static float timeScale { get; set; } = 1f;
 		public static float time { get { return (float)t; } }
-		public static float unscaledTime { get { return (float)unscaled; } }
 		public static float realtimeSinceStartup { get { return (float)unscaled; } }
 		public static int frameCount { get; private set; }
 

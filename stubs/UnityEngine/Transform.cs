@@ -14,7 +14,7 @@ namespace UnityEngine {
 			set { SetParent(value, true); }
 		}
 
-		public void SetParent (Transform p, bool worldPositionStays) {
+		internal void SetParent (Transform p, bool worldPositionStays) {
 			if (ReferenceEquals(p, parentT)) return;
 			for (Transform a = p; !(a is null); a = a.parentT) if (ReferenceEquals(a, this)) return;
 			bool was = go.activeInHierarchy;
@@ -52,7 +52,7 @@ namespace UnityEngine {
 
 		public Vector3 lossyScale { get { return parentT is null ? ls : Vector3.Scale(parentT.lossyScale, ls); } }
 
-		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value.x, value.y, value.z); } }
+		public Vector3 eulerAngles { get { return rotation.eulerAngles; } }
 		public Vector3 localEulerAngles { get { return lr.eulerAngles; } set { localRotation = Quaternion.Euler(value.x, value.y, value.z); } }
 
 		public Vector3 up { get { return rotation * Vector3.up; } set { rotation = Quaternion.FromToRotation(Vector3.up, value); } }

@@ -10,12 +10,12 @@ namespace UnityEngine.EventSystems {
 	}
 
 	public class BaseEventData : AbstractEventData {
-		public BaseEventData (EventSystem eventSystem) {
+		internal BaseEventData (EventSystem eventSystem) {
 		}
 	}
 
 	public class PointerEventData : BaseEventData {
-		public PointerEventData (EventSystem eventSystem) : base(eventSystem) {
+		internal PointerEventData (EventSystem eventSystem) : base(eventSystem) {
 		}
 	}
 
@@ -44,7 +44,7 @@ namespace UnityEngine.EventSystems {
 			}
 		}
 
-		public GameObject currentSelectedGameObject { get; private set; }
+		internal GameObject currentSelectedGameObject { get; private set; }
 
 		void OnEnable () {
 			if (!systems.Contains(this)) systems.Add(this);

@@ -3,7 +3,7 @@ using System;
 using UnityEngine.Events;
 
 namespace UnityEngine.SceneManagement {
-	public enum LoadSceneMode { Single, Additive }
+	public enum LoadSceneMode { Single }
 
 	public struct Scene {
 		internal Scene (string name, int index) { this.name = name; buildIndex = index; }
@@ -21,11 +21,7 @@ namespace UnityEngine.SceneManagement {
 		public static AsyncOperation LoadSceneAsync (string sceneName) {
 			int i = PlayerLoop.scenes.FindIndex(s => s.name == sceneName);
 			if (i < 0) { Debug.LogError("Scene '" + sceneName + "' couldn't be loaded because it has not been added to the build settings"); return null; }
-			return LoadSceneAsync(i);
-		}
-
-		public static AsyncOperation LoadSceneAsync (int sceneBuildIndex) {
-			AsyncOperation op = new AsyncOperation { scene = sceneBuildIndex };
+			AsyncOperation op = new AsyncOperation { scene = i };
 			PlayerLoop.loads.Add(op);
 			return op;
 		}

@@ -2,7 +2,6 @@
 using System;
 
 namespace UnityEngine.Serialization {
-	public class FormerlySerializedAsAttribute : Attribute {
-		public FormerlySerializedAsAttribute (string oldName) {}
+	internal class FormerlySerializedAsAttribute : Attribute {
 	}
 }

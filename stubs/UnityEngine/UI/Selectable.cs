@@ -22,16 +22,11 @@ namespace UnityEngine.UI {
 	}
 
 	public class Selectable : UIBehaviour {
-		public ColorBlock colors { get; set; } = ColorBlock.Default;
+		public ColorBlock colors { get; } = ColorBlock.Default;
 		public Image image { get; set; }
-		public bool interactable { get; set; } = true;
 
 		public virtual bool IsInteractable () {
-			return interactable;
-		}
-
-		public virtual void Select () {
-			if (EventSystem.current != null) EventSystem.current.SetSelectedGameObject(gameObject);
+			return true;
 		}
 	}
 
@@ -57,10 +52,10 @@ namespace UnityEngine.UI {
 		public class OptionData {
 			public string text;
 
-			public OptionData (string text) { this.text = text; }
+			internal OptionData (string text) { this.text = text; }
 		}
 
-		public List<OptionData> options { get; set; } = new List<OptionData>();
+		public List<OptionData> options { get; } = new List<OptionData>();
 		public RectTransform template { get; set; }
 
 		public int value {
