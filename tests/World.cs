@@ -10,7 +10,8 @@ public static class World {
 	public static void Start (string scene, int? seed = null) {
 		PlayerLoop.Reset();
 		PersistentPlayerInfo.Reset();
-		if (seed.HasValue) Random.InitState(seed.Value);
+		ObjectPool.Release();
+		Random.InitState(seed ?? 0);
 		Boot.FirstLevelSeed = seed;
 		Boot.Init();
 		PlayerLoop.LoadFirstScene(scene);
