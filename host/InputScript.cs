@@ -203,16 +203,12 @@ namespace Host {
 			Collider2D ca = ga.GetComponent<Collider2D>(), cb = gb.GetComponent<Collider2D>();
 			if (ca == null || cb == null) throw new ScriptError((ca == null ? a : b) + " has no collider");
 			if (collision) {
-				gb.SendMessage(message, Collision(ca));
-				ga.SendMessage(message, Collision(cb));
+				gb.SendMessage(message, new Collision2D(ca));
+				ga.SendMessage(message, new Collision2D(cb));
 			} else {
 				gb.SendMessage(message, ca);
 				ga.SendMessage(message, cb);
 			}
-		}
-
-		static Collision2D Collision (Collider2D other) {
-			return new Collision2D(other);
 		}
 
 		public static GameObject Find (string path) {

@@ -2,13 +2,13 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using Host;
 using Lean.Localization;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using static World;
 
 public class FrontTests {
 	static string Scene { get { return SceneManager.GetActiveScene().name; } }
@@ -35,15 +35,6 @@ public class FrontTests {
 	static Dictionary<string, float> SavedPrefs () {
 		return File.ReadAllLines(PrefsFile)
 			.Select(l => l.Split('\t')).ToDictionary(w => w[0], w => float.Parse(w[1], CultureInfo.InvariantCulture));
-	}
-
-	internal static bool Achieved (string name) {
-		Steamworks.SteamUserStats.GetAchievement(name, out bool got);
-		return got;
-	}
-
-	internal static void ClearAchievements () {
-		((HashSet<string>)typeof(Steamworks.SteamUserStats).GetField("achieved", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
 	}
 
 	[Fact]
@@ -271,13 +262,6 @@ public class FrontTests {
 		Assert.Equal(0f, src.volume);
 		World.Run("key M\nwait 2\nkeyup LeftShift");
 		Assert.Equal(0.6f, src.volume);
-	}
-
-	/// <summary>Both join, player 0 catches the gift and the game starts; player 0 keeps the gift.</summary>
-	static void Begin () {
-		World.Start("GAME_MAIN", 3);
-		World.Run("wait 5\ntap 0 Jump\ntap 1 Jump\nwait 30\nenter player0/SquishHitbox START1\nenter player1/SquishHitbox START1\nenter player0/PresentCatcher GIFT\nwait 190");
-		Assert.True(GameManager.gameStarted);
 	}
 
 	static void Win () {

@@ -1,16 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Host;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static World;
 
 public class GameTests {
-	static Player P (int id) {
-		return World.Find("player" + id).GetComponent<Player>();
-	}
-
 	static List<Room> Rooms () {
 		return UnityEngine.Object.FindObjectOfType<RoomSpawner>().GetComponentsInChildren<Room>().ToList();
 	}
@@ -24,28 +20,6 @@ public class GameTests {
 		}
 		Assert.True(done(), "condition not met after " + max + " frames");
 		return n;
-	}
-
-	/// <summary>
-	/// Seed 3 (the start room faces left on a first load; n other than 2 reloads the scene, see Mirror).
-	/// n players (default colours, hats, controllers 0..n-1) join and enter the start room, player 0
-	/// catches the gift, and the countdown runs out.
-	/// </summary>
-	static void Begin (int n = 2) {
-		World.Start("GAME_MAIN", 3);
-		if (n != 2) {
-			PersistentPlayerInfo.numPlayers = n;
-			PersistentPlayerInfo.colors = Prefabs.PlayerColors.ToList();
-			PersistentPlayerInfo.hatIndices = new List<int> { 0, 0, 0, 0 };
-			PersistentPlayerInfo.controllers = new List<int> { 0, 1, 2, 3 };
-			SceneManager.LoadSceneAsync("GAME_MAIN");
-		}
-		string s = "wait 5\n";
-		for (int i = 0; i < n; i++) s += "tap " + i + " Jump\n";
-		s += "wait 30\n";
-		for (int i = 0; i < n; i++) s += "enter player" + i + "/SquishHitbox START1\n";
-		World.Run(s + "enter player0/PresentCatcher GIFT\nwait 190");
-		Assert.True(GameManager.gameStarted);
 	}
 
 	/// <summary>1 when the start room faces left (its end at x -20), as with seed 3 on a first load; -1 when it faces right.</summary>
@@ -346,7 +320,7 @@ public class GameTests {
 
 	[Fact]
 	public void LevelObjects_FlatgrassSlowsBoosterLaunchesSeedSwitchInksSlamTargetMovesBlindLuck () {
-		FrontTests.ClearAchievements();
+		ClearAchievements();
 		Begin();
 		Player a = P(0), b = P(1);
 		World.Run("pos player0 0 -8.6 room1\nenter player0/SquishHitbox room1\nwait 60\nenter player0/SquishHitbox room1/Objects/Flatgrass(Clone)\naxis 0 \"Move Horizontal\" 1\nwait 30");
@@ -364,7 +338,7 @@ public class GameTests {
 		float y = target.localPosition.y;
 		Until(() => target.localPosition.y > y + 2.99f, 200);
 		World.Run("pos player0 0 -8.6 room5\npos player1 -1.2 -8.6 room5\nwait 2\ntap 1 Kick\nwait 8\nenter player0/PresentCatcher GIFT");
-		Assert.True(FrontTests.Achieved("BLIND_LUCK"));
+		Assert.True(Achieved("BLIND_LUCK"));
 		Until(() => !b.isInked, 200);
 	}
 }

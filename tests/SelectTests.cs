@@ -4,13 +4,10 @@ using SVGImporter;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static World;
 
 public class SelectTests {
 	static readonly List<Color> Colours = Prefabs.PlayerColours;
-
-	static Player P (int id) {
-		return World.Find("player" + id).GetComponent<Player>();
-	}
 
 	static string Text (string path) {
 		return World.Find(path).GetComponent<TMPro.TextMeshPro>().text;

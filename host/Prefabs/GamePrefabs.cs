@@ -64,10 +64,6 @@ namespace Host {
 			GameRooms.Build();
 		}
 
-		public static Transform Make (System.Func<GameObject> build) {
-			return PlayerLoop.MakePrefab(build).transform;
-		}
-
 		static GameObject MakeGift () {
 			GameObject g = Obj("GIFT");
 			g.tag = "Gift";
@@ -76,7 +72,7 @@ namespace Host {
 			rb.gravityScale = 0;
 			g.AddComponent<SpringJoint2D>().enabled = false;
 			Box(g, 1.2f, 1.2f, false);
-			Sounds(g, "giftdrop", "giftget", "giftspawn");
+			B.Audio(g, "giftdrop", "giftget", "giftspawn");
 			Gift gift = g.AddComponent<Gift>();
 			Set(gift, "mainGraphic", SvgChild(g.transform, "MAIN").transform);
 			Set(gift, "giftStar", SvgChild(g.transform, "STAR").transform);
@@ -91,7 +87,7 @@ namespace Host {
 			d.tag = "DummyHead";
 			d.layer = Layer("Zone");
 			d.AddComponent<CircleCollider2D>().isTrigger = true;
-			Sounds(d, "dummypeep", "squish");
+			B.Audio(d, "dummypeep", "squish");
 			Transform inner = Obj("INNER", d.transform).transform;
 			SvgChild(inner, "SPRITE");
 			GameObject face = Obj("FACE", inner);
@@ -133,7 +129,7 @@ namespace Host {
 			d.AddComponent<Poolable>();
 			SvgChild(d.transform, "INNER");
 			if (sound != null) {
-				Sounds(d, sound);
+				B.Audio(d, sound);
 			}
 			Pushable p = d.AddComponent<Pushable>();
 			Set(p, "squashable", squash);

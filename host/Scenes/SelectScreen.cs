@@ -1,6 +1,5 @@
 using TMPro;
 using UnityEngine;
-using SVGImporter;
 
 namespace Host {
 	/// <summary>
@@ -15,8 +14,7 @@ namespace Host {
 			Prefabs.UI();
 			Phrases();
 			GameObject level = B.Go("Level");
-			B.Go("Floor", level, typeof(BoxCollider2D)).Layer("Level").At(0, -0.5f);
-			level.transform.Find("Floor").GetComponent<BoxCollider2D>().size = new Vector2(30f, 1f);
+			B.Go("Floor", level, typeof(BoxCollider2D)).Layer("Level").At(0, -0.5f).GetComponent<BoxCollider2D>().size = new Vector2(30f, 1f);
 			foreach (float x in new[] { -13.5f, 13.5f }) B.Go("Wall", level, typeof(BoxCollider2D)).Layer("Level").At(x, 5f).GetComponent<BoxCollider2D>().size = new Vector2(1f, 12f);
 
 			// Before the PlayerAssigner, so the instructions start (showing Steam) before it signals the controllers.

@@ -36,7 +36,7 @@ namespace Host {
 			// Kept outside Objects, whose children all become traps.
 			GameObject secret = Obj("SECRET", r.transform, -16, 6);
 			secret.tag = "SECRET";
-			Sounds(secret, "button_kick");
+			B.Audio(secret, "button_kick");
 			Set(secret.AddComponent<KickButton>(), "graphic", SvgChild(secret.transform, "GRAPHIC").transform);
 			Solid(secret.transform, "BUTTON", 0, 0, 1, 1).AddComponent<KickButtonCollider>();
 			GameObject friend = Zone(r.transform, "FRIEND", -16, 8, 2, 2);

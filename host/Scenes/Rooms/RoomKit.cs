@@ -19,10 +19,6 @@ namespace Host {
 			CBOTTOM = List(Make(CBottom));
 		}
 
-		static Transform Make (System.Func<GameObject> build) {
-			return GamePrefabs.Make(build);
-		}
-
 		/// <summary>The room root: Room, its trigger (players entering set their room index), Collision and Objects.</summary>
 		static GameObject Room (string name, out Transform col, out Transform objs) {
 			GameObject r = Obj(name);

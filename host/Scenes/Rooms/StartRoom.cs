@@ -16,13 +16,13 @@ namespace Host {
 			SvgChild(r.transform, "GUIDE", -8, 2);
 			// The door swings by its grandparent's mirroring, so it sits under Collision.
 			GameObject door = Solid(col, "DOOR", 8, -5, 1, 8);
-			Sounds(door, "door");
+			B.Audio(door, "door");
 			StartDoor sd = door.AddComponent<StartDoor>();
 			Set(sd, "finalRotation", 90);
 			Set(sd, "easeType", GoEaseType.ElasticOut);
 			GameObject arrow = Obj("ARROW", r.transform, 12, -3);
 			Anim<SVGAnimationController>(arrow, 8);
-			Sounds(arrow, "arrow");
+			B.Audio(arrow, "arrow");
 			arrow.AddComponent<StartArrow>();
 			Plants(objs, -10);
 			return r;
