@@ -13,11 +13,8 @@ namespace Host {
 			Add("START_SCREEN", StartScreen.Build);
 			Add("SELECT_SCREEN", SelectScreen.Build);
 			Add("GAME_MAIN", () => {
-				if (FirstLevelSeed.HasValue) {
-					GamePrefs.levelSeed = FirstLevelSeed.Value;
-					FirstLevelSeed = null;
-				}
-				GameMain.Build();
+				GameMain.Build(FirstLevelSeed);
+				FirstLevelSeed = null;
 			});
 		}
 

@@ -57,7 +57,9 @@ namespace Host {
 			}
 			if (GameManager.gift != null) o.WriteLine("gift owner: " + (GameManager.gift.owner != null ? "id " + GameManager.gift.owner.rewiredPlayerID : "none")
 				+ (GameManager.gift.alive && GameManager.gift.initialized ? ", at " + GameManager.gift.transform.position + " scale " + GameManager.gift.transform.localScale.y.ToString("0.00") + (GameManager.gift.Free ? " free v " + GameManager.gift.rbody.velocity : "") : ", not in play"));
-			if (GameManager.leader != null) o.WriteLine("leader: id " + GameManager.leader.rewiredPlayerID + ", camera at " + Camera.main.transform.position + " size " + Camera.main.orthographicSize.ToString("0.0"));
+			// The game camera is off (and Camera.main null) while paused.
+			Camera cam = UnityEngine.Object.FindObjectOfType<SmoothCamera>()?.GetComponent<Camera>();
+			if (GameManager.leader != null) o.WriteLine("leader: id " + GameManager.leader.rewiredPlayerID + ", camera at " + cam.transform.position + " size " + cam.orthographicSize.ToString("0.0"));
 			if (GameManager.instance != null && GameManager.dummyHead != null) o.WriteLine("round: " + (GameManager.gameStarted ? "started" : "not started") + (Time.timeScale == 0 ? ", paused" : "") + (GameManager.won ? ", won" : "")
 				+ ", dead [" + string.Join(", ", GameManager.deadPlayers.Select(p => p.rewiredPlayerID)) + "], finished " + GameManager.NumFinishedPlayers
 				+ ", dummy head " + (GameManager.dummyHead.isEnabled ? "up at " + GameManager.dummyHead.transform.position : "hidden")
@@ -65,8 +67,7 @@ namespace Host {
 				+ (GameManager.canNewLevel ? ", Jump for a new level, Dash to select" : ""));
 			if (TransitionManager.instance != null)
 				o.WriteLine("audio: master " + AudioListener.volume.ToString("0.00") + ", music " + TransitionManager.GetMusicVolume().ToString("0.00")
-					+ ", sfx " + AudioManager.sfxVol.ToString("0.00") + ", language " + Lean.Localization.LeanLocalization.CurrentLanguage
-					+ (UnityEngine.Object.FindObjectOfType<ContinuousAudio>() is ContinuousAudio ca ? ", loop " + ca.GetComponent<AudioSource>().volume.ToString("0.00") : ""));
+					+ ", sfx " + AudioManager.sfxVol.ToString("0.00") + ", language " + Lean.Localization.LeanLocalization.GetFirstCurrentLanguage());
 			SelectGuideFlow guide = UnityEngine.Object.FindObjectOfType<SelectGuideFlow>();
 			ReadyUpper ready = UnityEngine.Object.FindObjectOfType<ReadyUpper>();
 			if (guide != null) o.WriteLine("guide: " + ((TMPro.TextMeshPro)B.Get(guide, "guideText")).text);

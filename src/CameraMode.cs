@@ -1,5 +1,5 @@
-// SmoothCamera.mode is never assigned, so it holds the first value: LocalCoop, which lets the
-// first gift catch start the countdown.
+// LocalCoop, the first value and so the camera's mode by default, lets the first gift catch start
+// the countdown.
 public enum CameraMode {
 	LocalCoop, InLevel
 }

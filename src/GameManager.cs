@@ -47,8 +47,8 @@ public class GameManager : MonoBehaviour
 
     public static Gift gift;
 
-    private bool spawnFromSetSeed;
-    private int levelSeed;
+    [SerializeField] private bool spawnFromSetSeed;
+    [SerializeField] private int levelSeed;
 
     public static int NumPlayersTotal;
     public static int NumPlayersActive => activePlayers.Count;

@@ -3,6 +3,6 @@ using Lean.Localization;
 public static class LOCALISER {
 
 	public static void SET_LANG (string lang) {
-		LeanLocalization.CurrentLanguage = lang;
+		LeanLocalization.SetCurrentLanguageAll(lang);
 	}
 }

@@ -41,9 +41,10 @@ public class PartyGroover : MonoBehaviour {
 
 	void Dance () {
 		body.localPosition = bodyStart + Vector3.up * Mathf.Abs(Mathf.Sin(t)) * bounce;
+		// Points are relative to the body, as Tentacles gives them.
 		for (int i = 0; i < legs.Length; i++) {
 			for (int j = 0; j < legPointCount; j++) {
-				legs[i].legControlPoints[j] = Vector3.Lerp(body.position, feet[i], j / (float)(legPointCount - 1));
+				legs[i].legControlPoints[j] = Vector3.Lerp(Vector3.zero, feet[i] - body.position, j / (float)(legPointCount - 1));
 			}
 		}
 	}

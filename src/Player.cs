@@ -3,9 +3,9 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// The player pode: runs, jumps, dashes, slams and kicks from its Rewired player. Physics is not
-/// simulated for it, so each step it applies its own gravity and moves its transform by its
-/// velocity, stopping on solidMask colliders. Feet reports the surface below it.
+/// The player pode: runs, jumps, dashes, slams and kicks from its Rewired player. Each step it
+/// applies its own gravity and moves its transform by its velocity, stopping on solidMask
+/// colliders. Feet reports the surface below it.
 /// </summary>
 public class Player : MonoBehaviour {
 
@@ -97,8 +97,6 @@ public class Player : MonoBehaviour {
 
 	RaycastHit2D[] castHits = new RaycastHit2D[8];
 	Collider2D[] kickResults = new Collider2D[16];
-	List<Collider2D> contacts = new List<Collider2D>();
-	List<Collider2D> lastContacts = new List<Collider2D>();
 
 	void Awake () {
 		rbody = GetComponent<Rigidbody2D>();
@@ -139,6 +137,7 @@ public class Player : MonoBehaviour {
 		dashPressed |= player_controller.GetButtonDown("Dash");
 		slamPressed |= player_controller.GetButtonDown("Slam");
 		kickPressed |= player_controller.GetButtonDown("Kick");
+		if (move != 0f || jumpPressed || dashPressed || slamPressed || kickPressed) FestivalTimeOutManager.Reset();
 	}
 
 	void FixedUpdate () {
@@ -202,8 +201,7 @@ public class Player : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Moves along x, then y, stopping at solid colliders. Colliders met are sent
-	/// OnCollisionEnter2D once per contact, with this player's body as the collider.
+	/// Moves along x, then y, stopping at solid colliders.
 	/// </summary>
 	void Move (Vector2 step) {
 		Vector2 pos = transform.position;
@@ -211,45 +209,32 @@ public class Player : MonoBehaviour {
 		RaycastHit2D hit;
 		bool wasOnGround = onGround;
 		onGround = false;
-		contacts.Clear();
 
 		if (step.x != 0f) {
 			float sx = Mathf.Sign(step.x);
 			if (Cast(pos, new Vector2(sx, 0f), radius + Mathf.Abs(step.x), false, out hit) && Mathf.Abs(hit.normal.x) > 0.5f) {
 				step.x = sx * Mathf.Max(0f, hit.distance - radius);
 				v.x = 0f;
-				contacts.Add(hit.collider);
 			}
 		}
 		pos.x += step.x;
 
 		if (step.y <= 0f) {
-			// A slam lands up to a unit early, so its contact comes before Feet sees the ground
-			// and clears the slam.
-			float reach = radius + skin - step.y + (slamming ? 1f : 0f);
+			float reach = radius + skin - step.y;
 			if (Cast(pos, Vector2.down, reach, true, out hit) && hit.normal.y > 0.5f) {
 				step.y = radius - hit.distance;
 				onGround = true;
 				if (!wasOnGround && v.y < -2f) Squish(SquishType.LAND);
 				v.y = 0f;
-				contacts.Add(hit.collider);
 			}
 		} else if (Cast(pos, Vector2.up, radius + step.y, false, out hit) && hit.normal.y < -0.5f) {
 			step.y = Mathf.Max(0f, hit.distance - radius);
 			v.y = 0f;
-			contacts.Add(hit.collider);
 		}
 		pos.y += step.y;
 
 		transform.position = new Vector3(pos.x, pos.y, transform.position.z);
 		rbody.velocity = v;
-
-		foreach (Collider2D c in contacts) {
-			if (!lastContacts.Contains(c)) c.gameObject.SendMessage("OnCollisionEnter2D", new Collision2D(body));
-		}
-		List<Collider2D> t = lastContacts;
-		lastContacts = contacts;
-		contacts = t;
 	}
 
 	/// <summary>
@@ -428,7 +413,7 @@ public class Player : MonoBehaviour {
 		canControl = true;
 		surface = Surface.Air;
 		onGround = false;
-		// Zones left while dead never reported the exit.
+		// A revived player starts outside every slippy and flat grass zone.
 		slippyInSoles = 0;
 		flatgrasses_occupied = 0;
 		face.SetFace(Face.FaceType.Default);

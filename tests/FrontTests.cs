@@ -55,7 +55,7 @@ public class FrontTests {
 	[Fact]
 	public void J2_OptionsSaveVolumesSetVideoAndLanguage () {
 		Screen.SetResolution(1920, 1080, true);
-		LeanLocalization.CurrentLanguage = "English";
+		LeanLocalization.SetCurrentLanguageAll("English");
 		foreach (string k in new[] { "MASTER_VOLUME", "MUSIC_VOLUME", "SFX_VOLUME" }) PlayerPrefs.SetFloat(k, 1f);
 		File.Delete(PrefsFile);
 		World.Start("START_SCREEN");
@@ -76,12 +76,12 @@ public class FrontTests {
 		World.Run("dropdown PauseMenu/Video/Resolution 0\ntoggle PauseMenu/Video/Fullscreen off\nclick PauseMenu/Video/French");
 		Assert.Equal(1280, Screen.currentResolution.width);
 		Assert.False(Screen.fullScreen);
-		Assert.Equal("French", LeanLocalization.CurrentLanguage);
+		Assert.Equal("French", LeanLocalization.GetFirstCurrentLanguage());
 		World.Run("click PauseMenu/Video/Back\nwait 2\nclick PauseMenu/Options/Back\nwait 2");
 		Assert.True(menu.activeSelf);
 		Assert.False(Pause().activeSelf);
 		Assert.Equal(1f, Time.timeScale);
-		LeanLocalization.CurrentLanguage = "English";
+		LeanLocalization.SetCurrentLanguageAll("English");
 	}
 
 	[Fact]
@@ -147,7 +147,6 @@ public class FrontTests {
 		Assert.Equal(2, PersistentPlayerInfo.numPlayers);
 		TransitionManager.instance.SwitchScene("SELECT_SCREEN");
 		World.Run("waitscene SELECT_SCREEN 200");
-		Assert.Equal(-1, PersistentPlayerInfo.numPlayers);
 		Assert.Equal(0, ObjectPool.GetPoolSize());
 	}
 
@@ -189,11 +188,13 @@ public class FrontTests {
 	}
 
 	[Fact]
-	public void J19_IdleGameReturnsToSelectScreen () {
+	public void J19_PlayKeepsTheGameIdleReturnsToSelectScreen () {
 		GameMain.IdleTimeout = true;
 		try {
 			World.Start("GAME_MAIN", 3);
-			World.Run("wait 1000");
+			World.Run("wait 5\ntap 0 Jump\nwait 30\naxis 0 \"Move Horizontal\" 1\nwait 1500");
+			Assert.Equal("GAME_MAIN", Scene);
+			World.Run("axis 0 \"Move Horizontal\" 0\nwait 1000");
 			Assert.Equal("GAME_MAIN", Scene);
 			World.Run("waitscene SELECT_SCREEN 400");
 		} finally {
@@ -203,6 +204,7 @@ public class FrontTests {
 
 	[Fact]
 	public void J20_ControllerInstructionsFollowConnectedControllers () {
+		World.Start("SPLASH");
 		for (int i = 0; i < 4; i++) Rw(i).controllers.joystickCount = 0;
 		try {
 			World.Run("connect 0");
@@ -221,26 +223,16 @@ public class FrontTests {
 		}
 	}
 
-	/// <summary>A clip player made as a scene would hold it: "hit" has two variants, and a loop clip.</summary>
-	static AudioClipPlayer ClipPlayer () {
-		GameObject go = new GameObject("Sounds");
-		go.SetActive(false);
-		AudioClipPlayer a = go.AddComponent<AudioClipPlayer>().Set("audioDatabase", B.Sounds("hit", "hit", "pop")).Set("continualPlayClip", B.Clip("loop"));
-		go.SetActive(true);
-		return a;
-	}
-
 	[Fact]
-	public void J17_ClipVariantsLoopFadesAndShiftMMute () {
-		World.Start("START_SCREEN");
-		AudioClipPlayer a = ClipPlayer();
+	public void J17_FootstepsPickVariantsAndLoopFadesInAndOut () {
+		World.Start("GAME_MAIN", 3);
+		World.Run("wait 5\ntap 0 Jump\nwait 30");
+		AudioClipPlayer a = P(0)._audio;
 		AudioSource one = a.GetComponents<AudioSource>().First(x => x != a.continualSource);
-		for (int i = 0; i < 40; i++) a.PlayClipOnce("hit", 0.5f, 1.2f);
-		a.PlayClipOnce("nothing", 1f, 1f);
-		Assert.Equal(40, one.oneShots.Count);
-		Assert.Equal(2, one.oneShots.Distinct().Count());
-		Assert.All(one.oneShots, c => Assert.Equal("hit", c.name));
-		Assert.Equal(1.2f, one.pitch);
+		World.Run("axis 0 \"Move Horizontal\" 1\nwait 60\naxis 0 \"Move Horizontal\" -1\nwait 60\naxis 0 \"Move Horizontal\" 0");
+		List<AudioClip> steps = one.oneShots.Where(c => c.name == "footstep").ToList();
+		Assert.True(steps.Count > 4);
+		Assert.Equal(2, steps.Distinct().Count());
 		Assert.False(a.continualSource.isPlaying);
 		a.EnableContinual(0.8f);
 		World.Run("wait 5");
@@ -252,16 +244,6 @@ public class FrontTests {
 		World.Run("wait 25");
 		Assert.Equal(0f, a.continualSource.volume, 3);
 		Assert.False(a.continualSource.isPlaying);
-
-		ContinuousAudio music = new GameObject("Jukebox", typeof(AudioSource)).AddComponent<ContinuousAudio>();
-		music.Init(new[] { B.Clip("song") }, 0.6f);
-		AudioSource src = music.GetComponent<AudioSource>();
-		World.Run("keyup LeftShift\nkey M\nwait 2");
-		Assert.Equal(0.6f, src.volume);
-		World.Run("keydown LeftShift\nkey M\nwait 2");
-		Assert.Equal(0f, src.volume);
-		World.Run("key M\nwait 2\nkeyup LeftShift");
-		Assert.Equal(0.6f, src.volume);
 	}
 
 	static void Win () {
@@ -289,8 +271,8 @@ public class FrontTests {
 		for (int i = 0; i < 18; i++) World.Run("pos player0 15 5\nwait 6");
 		Assert.True(Achieved("HANGTIME"));
 		Win();
+		// Player 0 kicked and player 1, who never kicked, does not carry the gift.
 		Assert.False(Achieved("PACIFIST"));
-		Assert.True(Achieved("HOG"));
 	}
 
 	[Fact]

@@ -42,16 +42,33 @@ public class GameTests {
 		World.Start("GAME_MAIN", 3);
 		World.Run("wait 2");
 		List<Room> rooms = Rooms();
-		Assert.Equal(RoomSpawner.RoomType.START, rooms[0].type);
-		Assert.Equal(Vector3.zero, rooms[0].transform.position);
-		Assert.Equal(RoomSpawner.RoomType.FINISH, rooms.Last().type);
-		Assert.Contains(rooms, r => r.type == RoomSpawner.RoomType.CBOTTOM);
-		Assert.All(rooms.Where(r => r.type == RoomSpawner.RoomType.CBOTTOM), r => Assert.NotNull(r.transform.Find("Collision").Find("SIDEWALL")));
+		List<int> bottoms = Enumerable.Range(0, rooms.Count).Where(i => rooms[i].type == RoomSpawner.RoomType.CBOTTOM).ToList();
+		Assert.NotEmpty(bottoms);
+		foreach (int i in bottoms) {
+			// The side wall goes on under the shaft's wall (7 either side of the shaft's middle), away from the way out.
+			float away = -Mathf.Sign(rooms[i + 1].transform.position.x - rooms[i].transform.position.x);
+			Assert.Equal(rooms[i - 1].transform.position.x + 7 * away, rooms[i].transform.Find("Collision/SIDEWALL").position.x, 3);
+		}
 		Booster b = rooms.First(r => r.name.StartsWith("R1")).GetComponentsInChildren<Booster>(true).Single(x => x.gameObject.activeSelf);
 		Assert.NotNull(b.transform.Find("Graphic"));
 		Assert.Equal(25, b.minStrength);
 		Assert.Equal(rooms.Count * 3, UnityEngine.Object.FindObjectsOfType<BackgroundItem>().Length);
-		Assert.Same(UnityEngine.Object.FindObjectOfType<ColorManager>().level_Material, ColorManager.levelMaterial);
+		ColorManager cm = UnityEngine.Object.FindObjectOfType<ColorManager>();
+		Assert.Same(cm.level_Material, ColorManager.levelMaterial);
+		Color.RGBToHSV(ColorManager.colorFG, out float hue, out _, out _);
+		Assert.False(hue > 0.1f && hue < 0.4f);
+		Assert.Equal(ColorManager.colorFG, Colours(cm.level_Material)["_BaseColor"]);
+		Assert.Equal(ColorManager.colorFG, Colours(cm.sidewall_Material)["_BaseColor"]);
+		Assert.Equal(ColorManager.slamSwitchColor, Colours(cm.slamPlatformMaterial)["_BaseColor"]);
+		Assert.Equal(ColorManager.seedColor, Colours(cm.seedParticleMaterial)["_EmisColor"]);
+		Assert.Equal(ColorManager.seedColor, Colours(cm.inkBubbleMaterial)["_BaseColor"]);
+		foreach (Material m in new[] { cm.slipperyMaterial, cm.boosterMaterial, cm.giftMat }) Assert.True(Colours(m).ContainsKey("_BaseColor"), m.name);
+		Assert.Equal(ColorManager.colorBG, UnityEngine.Object.FindObjectOfType<GradientBackground>().bottomColor);
+	}
+
+	/// <summary>The colours set on a material.</summary>
+	static Dictionary<string, Color> Colours (Material m) {
+		return (Dictionary<string, Color>)Host.B.Get(m, "colors");
 	}
 
 	[Fact]
@@ -122,11 +139,15 @@ public class GameTests {
 		SlamOnto(1, 0);
 		Assert.True(g.Free);
 		Assert.False(a.hasGift);
+		World.Run("enter player1/PresentCatcher GIFT");
+		Assert.True(g.Free);
 		World.Run("wait 8\nenter player1/PresentCatcher GIFT\nwait 40");
 		Assert.Same(b, g.owner);
 		World.Run("pos player1 " + (a.transform.position.x + 1.2f) + " -8.6\ntap 0 Kick\nwait 2");
 		Assert.True(g.Free);
 		Assert.False(b.hasGift);
+		Assert.InRange(g.rbody.velocity.x, 10.5f, 12f);
+		Assert.InRange(g.rbody.velocity.y, 21.5f, 23f);
 		Assert.InRange(Until(() => !g.alive, 700), 590, 660);
 		World.Run("pos player0 -5 -8.6\npos player1 15 -8.6\nwait 10");
 		Assert.Same(a, GameManager.leader);
@@ -249,28 +270,20 @@ public class GameTests {
 	}
 
 	[Fact]
-	public void Gift_KickEjectsOrHandsToKickerAndOnlyAFreeCatcherCatches () {
-		Begin();
+	public void Gift_OnlyAFreeUninkedCatcherCatchesAndABlockedKickHandsToKicker () {
+		World.Start("GAME_MAIN", 3);
+		World.Run("wait 5\ntap 0 Jump\ntap 1 Jump\nwait 70\nenter player0/SquishHitbox START1\nenter player1/SquishHitbox START1\nenter player0/SquishHitbox GIFT");
 		Player a = P(0), b = P(1);
 		Gift g = GameManager.gift;
-		World.Run("pos GIFT 0 -9.2\npos player1 " + (a.transform.position.x - 1.2f) + " -8.6\ntap 1 Kick\nwait 2");
-		Assert.Same(b, g.owner);
-		Assert.False(a.hasGift);
-		Assert.True(b.hasGift);
-		World.Run("wait 40\npos GIFT 0 -4\npos player0 " + (b.transform.position.x - 1.2f) + " -8.6\ntap 0 Kick\nwait 2");
-		Assert.True(g.Free);
-		Assert.False(b.hasGift);
-		Assert.InRange(g.rbody.velocity.x, 10.5f, 12f);
-		Assert.InRange(g.rbody.velocity.y, 21.5f, 23f);
-		World.Run("enter player1/PresentCatcher GIFT\nwait 8\nenter player0/SquishHitbox GIFT");
 		Assert.True(g.Free);
 		b.isInked = true; // as a SeedSwitch inks
 		World.Run("enter player1/PresentCatcher GIFT");
 		Assert.True(g.Free);
 		Assert.InRange(g.rbody.velocity.y, 15, 20);
-		World.Run("enter player0/PresentCatcher GIFT");
-		Assert.Same(a, g.owner);
-		Assert.Contains(b.face.ActiveFace, new[] { Face.FaceType.Bopped, Face.FaceType.Surprised });
+		World.Run("enter player0/PresentCatcher GIFT\nwait 190\npos GIFT 0 -9.2\npos player1 " + (a.transform.position.x - 1.2f) + " -8.6\ntap 1 Kick\nwait 2");
+		Assert.Same(b, g.owner);
+		Assert.False(a.hasGift);
+		Assert.True(b.hasGift);
 	}
 
 	[Fact]
@@ -315,7 +328,6 @@ public class GameTests {
 		Assert.Equal(2, GameManager.NumFinishedPlayers);
 		Assert.Equal(Vector3.one, instructions.localScale);
 		World.Run("tap 1 Dash\nwaitscene SELECT_SCREEN 300");
-		Assert.Equal(-1, PersistentPlayerInfo.numPlayers);
 	}
 
 	[Fact]

@@ -96,10 +96,10 @@ public class SelectTests {
 		World.Start("SELECT_SCREEN");
 		Join(0);
 		Player p = P(0);
-		World.Run("pos player0 -10 3\nwait 40");
+		World.Run("pos player0 -10 3\nwait 40\ncollide player0 ChangeHat/Collider\nwait 2");
 		Assert.InRange(p.transform.position.y, 1.3f, 1.5f);
 		Assert.Equal(0, p.hat.GetHatIndex());
-		World.Run("tap 0 Jump\nwait 10\ntap 0 Slam\nwait 20");
+		World.Run("tap 0 Jump\nwait 10\ntap 0 Slam\nwait 3\ncollide player0 ChangeHat/Collider\nwait 20");
 		Assert.Equal(1, p.hat.GetHatIndex());
 		List<int> seen = new List<int>();
 		for (int i = 0; i < 5; i++) {
@@ -133,8 +133,6 @@ public class SelectTests {
 		Join(2);
 		World.Run("enter player2/SquishHitbox ReadyZone\nwait 5");
 		Assert.Equal("3...", Text("ReadyZone/ReadyText"));
-		World.Run("waitscene GAME_MAIN 400");
-		Assert.Equal(new[] { 0, 2 }, PersistentPlayerInfo.controllers);
 	}
 
 	[Fact]

@@ -16,7 +16,7 @@ namespace Host {
 			int level = LayerMask.GetMask("Level"), stompLayer = LayerMask.GetMask("PlayerStomp");
 			GameObject root = B.Go("Player", null, typeof(Rigidbody2D)).Tag("Player").Layer("Player");
 			root.Add<CircleCollider2D>().radius = Radius;
-			B.Audio(root, "footstep", "squish");
+			B.Audio(root, "footstep", "footstep", "squish").Set("continualPlayClip", B.Clip("slide"));
 			root.Add<PlayerAchievementMgr>();
 			Player p = root.Add<Player>();
 			root.Add<Tentacles>().Set("tentacleLayerMask", (LayerMask)(level | stompLayer)).Set("tentacleGrabMask", (LayerMask)level);

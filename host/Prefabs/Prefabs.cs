@@ -33,7 +33,10 @@ namespace Host {
 			PlayerPersistence = PlayerLoop.MakePrefab(() => B.Go("PlayerPersistence", null, typeof(PersistentPlayerInfo)));
 		}
 
-		/// <summary>The Rewired input manager with the action table; it is kept across scene loads, as its inspector option says.</summary>
+		/// <summary>
+		/// The Rewired input manager with its data: the action table, four players, and the map categories (the menu's
+		/// starts off); it is kept across scene loads, as its inspector option says.
+		/// </summary>
 		public static GameObject EnsureInputManager () {
 			InputManager im = Object.FindObjectOfType<InputManager>();
 			if (im != null) return im.gameObject;
@@ -42,6 +45,10 @@ namespace Host {
 			im.actions = new List<InputAction> {
 				Action("Move Horizontal", 0, 0), Action("Jump", 1, 0), Action("Dash", 2, 0), Action("Slam", 3, 0),
 				Action("Kick", 4, 0), Action("Pause", 15, 0), Action("Unpause", 18, 1)
+			};
+			im.playerCount = 4;
+			im.mapCategories = new List<InputMapCategory> {
+				new InputMapCategory { id = 0, name = "Default" }, new InputMapCategory { id = 1, name = "Menu", enabledAtStart = false }
 			};
 			go.Add<UserDataStore_PlayerPrefs>();
 			Object.DontDestroyOnLoad(go);

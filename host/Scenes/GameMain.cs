@@ -8,13 +8,18 @@ namespace Host {
 		/// <summary>Turns the idle timeout (FestivalTimeOutManager) on for the next GAME_MAIN loads; it is off, as at home.</summary>
 		public static bool IdleTimeout;
 
-		public static void Build () {
+		/// <summary>With a seed, the scene's GameManager fixes the level seed (its spawnFromSetSeed and levelSeed).</summary>
+		public static void Build (int? seed = null) {
 			GamePrefabs.Ensure();
 			BuildCamera();
 
 			// First, so the level seed is set before anything else draws from Random.
 			GameObject gm = Obj("GameManager");
 			GameManager m = gm.AddComponent<GameManager>();
+			if (seed.HasValue) {
+				Set(m, "spawnFromSetSeed", true);
+				Set(m, "levelSeed", seed.Value);
+			}
 			Set(m, "transitionManagerTransform", Prefabs.TransitionManager.transform);
 			Set(m, "poolPopulatorTransform", GamePrefabs.Pool);
 			Set(m, "playerPrefab", Prefabs.Player.transform);
@@ -73,13 +78,6 @@ namespace Host {
 			Set(rs, "R_OVERRIDE", List());
 			Set(rs, "CCU_OVERRIDE", List());
 			Set(rs, "START_OVERRIDE", List());
-
-			// A looping source kept across loads; nothing in the scripts calls its Init, so the scene does.
-			if (Object.FindObjectOfType<ContinuousAudio>() == null) {
-				GameObject loop = Obj("LOOP");
-				loop.AddComponent<AudioSource>().loop = true;
-				loop.AddComponent<ContinuousAudio>().Init(new[] { B.Clip("festival_loop") }, 0.5f);
-			}
 
 			UIManager ui = Prefabs.UI();
 			Set(ui, "newLevelInstructions", SvgChild(ui.transform, "NEW LEVEL INSTRUCTIONS").transform);

@@ -11,7 +11,7 @@ namespace Host {
 			GameObject root = B.Go("StartScreen");
 			GameObject menu = B.Go("MainMenu", root);
 			Button("Play", menu, go => TransitionManager.instance.SwitchScene("SELECT_SCREEN"));
-			Button("Options", menu, go => UIManager.SetPaused(true));
+			Button("Options", menu, go => ui.SetPausedDirect(true));
 			root.Add<UIStartScreen>().main_menu = menu;
 			Decor(root);
 		}

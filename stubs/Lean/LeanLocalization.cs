@@ -6,7 +6,15 @@ namespace Lean.Localization {
 	public class LeanLocalization : MonoBehaviour {
 		static readonly Dictionary<string, Dictionary<string, string>> phrases = new Dictionary<string, Dictionary<string, string>>();
 
-		public static string CurrentLanguage { get; set; } = "English";
+		static string currentLanguage = "English";
+
+		public static void SetCurrentLanguageAll (string newLanguage) {
+			currentLanguage = newLanguage;
+		}
+
+		public static string GetFirstCurrentLanguage () {
+			return currentLanguage;
+		}
 
 		public static void SetPhrase (string language, string name, string text) {
 			Dictionary<string, string> table;
@@ -18,7 +26,7 @@ namespace Lean.Localization {
 		public static string GetTranslationText (string name) {
 			Dictionary<string, string> table;
 			string text;
-			if (CurrentLanguage != null && phrases.TryGetValue(CurrentLanguage, out table) && table.TryGetValue(name, out text)) return text;
+			if (currentLanguage != null && phrases.TryGetValue(currentLanguage, out table) && table.TryGetValue(name, out text)) return text;
 			return name;
 		}
 	}

@@ -1,4 +1,5 @@
-// Stands in for Rewired's InputManager_Base (the Rewired Input Manager component) and its action table (InputAction).
+// Stands in for Rewired's InputManager_Base (the Rewired Input Manager component) and its data: the action table
+// (InputAction), the number of players and the map categories (InputMapCategory, enabled or not at start).
 using System.Collections.Generic;
 using Rewired.Platforms;
 using Rewired.Utils.Interfaces;
@@ -11,8 +12,16 @@ namespace Rewired {
 		public int categoryId;
 	}
 
+	public class InputMapCategory {
+		public int id;
+		public string name;
+		public bool enabledAtStart = true;
+	}
+
 	public abstract class InputManager_Base : MonoBehaviour {
 		public List<InputAction> actions = new List<InputAction>();
+		public int playerCount;
+		public List<InputMapCategory> mapCategories = new List<InputMapCategory>();
 
 		protected EditorPlatform editorPlatform;
 		protected bool isEditor;

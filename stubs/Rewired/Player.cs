@@ -18,13 +18,14 @@ namespace Rewired {
 
 		internal Player () {
 			controllers = new ControllerHelper(this);
-			Reset();
 		}
 
-		internal void Reset () {
+		internal void Reset (List<InputMapCategory> categories) {
 			states.Clear();
 			disabledCategories.Clear();
-			disabledCategories.Add(1);
+			foreach (InputMapCategory c in categories) {
+				if (!c.enabledAtStart) disabledCategories.Add(c.id);
+			}
 			isPlaying = false;
 		}
 

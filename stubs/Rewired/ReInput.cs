@@ -1,4 +1,4 @@
-// Stands in for Rewired's ReInput (input system entry point): ready once an InputManager has started; four players.
+// Stands in for Rewired's ReInput (input system entry point): ready once an InputManager has started, with the players its data gives.
 using System.Collections.Generic;
 
 namespace Rewired {
@@ -14,7 +14,8 @@ namespace Rewired {
 		internal static void Start (InputManager_Base m) {
 			if (manager != null) return;
 			manager = m;
-			foreach (Player p in players.Players) p.Reset();
+			players.Grow(m.playerCount);
+			foreach (Player p in players.Players) p.Reset(m.mapCategories);
 		}
 
 		internal static InputAction FindAction (string name) {
@@ -30,8 +31,9 @@ namespace Rewired {
 		public sealed class PlayerHelper {
 			readonly List<Player> list = new List<Player>();
 
-			internal PlayerHelper () {
-				for (int i = 0; i < 4; i++) list.Add(new Player());
+			// Players are kept across managers, like the controllers plugged in for them.
+			internal void Grow (int count) {
+				while (list.Count < count) list.Add(new Player());
 			}
 
 			public IList<Player> Players { get { return list; } }

@@ -68,7 +68,7 @@ namespace Host {
 			GameObject r = Room("CBOTTOM1", out Transform col, out Transform objs);
 			Floor(col);
 			Ceiling(col, 6, 20);
-			SideWall(r.transform, -7);
+			SideWall(r.transform, -20);
 			SvgChild(r.transform, "OCCLUDER", -13, 0);
 			Plants(objs, 8);
 			return r;
