@@ -67,6 +67,7 @@ namespace Host {
 				+ (GameManager.canNewLevel ? ", Jump for a new level, Dash to select" : ""));
 			if (TransitionManager.instance != null)
 				o.WriteLine("audio: master " + AudioListener.volume.ToString("0.00") + ", music " + TransitionManager.GetMusicVolume().ToString("0.00")
+					+ " (playing " + TransitionManager.instance.GetComponent<AudioSource>().volume.ToString("0.00") + ")"
 					+ ", sfx " + AudioManager.sfxVol.ToString("0.00") + ", language " + Lean.Localization.LeanLocalization.GetFirstCurrentLanguage());
 			SelectGuideFlow guide = UnityEngine.Object.FindObjectOfType<SelectGuideFlow>();
 			ReadyUpper ready = UnityEngine.Object.FindObjectOfType<ReadyUpper>();

@@ -107,7 +107,7 @@ public class MusicController : MonoBehaviour {
     /// Kills any running fade before forcing volume to 0, otherwise an old fade-out tween would
     /// keep pulling the new fade-in down.
     /// </summary>
-    private void ResetSceneAudio () {
+    private void ResetSceneAudio (Scene scene) {
         StopAllCoroutines();
         Go.killAllTweensWithTarget(this.audioSource);
 
@@ -117,7 +117,7 @@ public class MusicController : MonoBehaviour {
         // curr_vol 0.8 gives 0.4 here and 0.16 on the start screen.
         float factor = curr_vol * 0.5f;
 
-        if (UIManager.current_scene_name == "START_SCREEN") {
+        if (scene.name == "START_SCREEN") {
             factor = curr_vol * 0.2f;
         }
 
@@ -147,11 +147,11 @@ public class MusicController : MonoBehaviour {
     void OnLevelFinishedLoading(Scene scene, LoadSceneMode mode) {
         switch(scene.name) {
             case "START_SCREEN":
-                ResetSceneAudio();
+                ResetSceneAudio(scene);
                 PlayMenuTracks();
                 break;
             case "SELECT_SCREEN":
-                ResetSceneAudio();
+                ResetSceneAudio(scene);
                 PlaySelectTracks();
                 break;
             // The game scene skips ResetSceneAudio, so its fade and track choice come only from

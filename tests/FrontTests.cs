@@ -111,7 +111,7 @@ public class FrontTests {
 		Assert.Equal("menu_music", Music.clip.name);
 		Assert.Equal(154f, Music.time);
 		float menuVolume = Music.volume;
-		Assert.True(menuVolume > 0f);
+		Assert.Equal(0.2f * TransitionManager.GetMusicVolume(), menuVolume, 3);
 		PersistentPlayerInfo.numPlayers = 2;
 		PersistentPlayerInfo.controllers.Add(0);
 		ParticleSystem exit = World.Find("TransitionManager/ExitTransition").GetComponent<ParticleSystem>();
@@ -127,7 +127,8 @@ public class FrontTests {
 		Assert.True(Active("TransitionManager/Fader"));
 		World.Run("wait 90");
 		Assert.False(World.Find("TransitionManager").GetComponent<Camera>().enabled);
-		Assert.True(Music.volume > 0f && Music.isPlaying);
+		Assert.Equal(0.5f * TransitionManager.GetMusicVolume(), Music.volume, 3);
+		Assert.True(Music.isPlaying);
 		Assert.Single(Object.FindObjectsOfType<TransitionManager>());
 	}
 
