@@ -79,9 +79,9 @@ public class AudioClipPlayer : MonoBehaviour
 		// Picks one variant uniformly; the int maximum is exclusive.
 		int index = Random.Range(0, audioClips.Count);
 		// Pitch is set on the shared source, so it also applies to one-shots that are still
-		// playing.
+		// playing. The volume is the one-shot's own scale, so the source stays at full volume.
 		source.pitch = pitch;
-		source.volume = volume;
+		source.volume = 1f;
 		source.PlayOneShot(audioClips[index], volume);
 	}
 

@@ -12,6 +12,7 @@ public class PositionWobbler : MonoBehaviour
 
     //PERLIN NOISE INPUT
     float time;
+    Vector3 noisePos;
 
     Vector3 offset = Vector3.zero;
 
@@ -31,7 +32,7 @@ public class PositionWobbler : MonoBehaviour
         originalPos = _transform.localPosition;
 
         //SET VALUES
-        originalPos *= resolution;
+        noisePos = originalPos * resolution;
     }
 
     void Update()
@@ -51,8 +52,8 @@ public class PositionWobbler : MonoBehaviour
 
         // Each axis samples noise shifted along a different axis, so x and y move independently.
         // Offsets range from about 0 to the intensity.
-        offset.x = Mathf.PerlinNoise(originalPos.x + time, originalPos.y) * intensityX;
-        offset.y = Mathf.PerlinNoise(originalPos.x, originalPos.y + time) * intensityY;
+        offset.x = Mathf.PerlinNoise(noisePos.x + time, noisePos.y) * intensityX;
+        offset.y = Mathf.PerlinNoise(noisePos.x, noisePos.y + time) * intensityY;
 
         //SET
         _transform.localPosition = originalPos + offset;

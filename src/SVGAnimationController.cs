@@ -78,7 +78,7 @@ public class SVGAnimationController : MonoBehaviour
 
 	void Update()
 	{
-		if(!timeScaleIndependent) return;
+		if(!timeScaleIndependent || !isPlaying) return;
 
 		float sinceLast = Time.realtimeSinceStartup - lastTime;
 

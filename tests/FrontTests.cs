@@ -42,7 +42,10 @@ public class FrontTests {
 		World.Start("SPLASH");
 		SVGImporter.SVGRenderer eclipser = World.Find("Splash/Eclipser").GetComponent<SVGImporter.SVGRenderer>();
 		Assert.Equal(1f, eclipser.color.a);
-		World.Run("wait 100");
+		SVGAnimationController logo2 = World.Find("Splash/Logo2").GetComponent<SVGAnimationController>().Set("timeScaleIndependent", true);
+		World.Run("wait 30");
+		Assert.Equal(0, logo2.animator.frameIndex);
+		World.Run("wait 70");
 		Assert.True(eclipser.color.a < 0.5f);
 		Assert.True(World.Find("Splash/Logo").GetComponent<AudioSource>().enabled);
 		World.Run("wait 150");
@@ -235,6 +238,8 @@ public class FrontTests {
 		Assert.True(steps.Count > 4);
 		Assert.Equal(2, steps.Distinct().Count());
 		Assert.False(a.continualSource.isPlaying);
+		a.PlayClipOnce("footstep", 0.5f, 1f);
+		Assert.Equal(0.5f, one.oneShotVolumes.Last());
 		a.EnableContinual(0.8f);
 		World.Run("wait 5");
 		Assert.True(a.continualSource.isPlaying);
@@ -293,11 +298,15 @@ public class FrontTests {
 		Assert.NotEqual(vertex, title.vertices[0]);
 
 		World.Start("SELECT_SCREEN");
-		World.Run("wait 2");
 		Transform button = World.Find("Guide/cont_buttonJump").transform;
+		button.localPosition = new Vector3(1f, 1f, 0f);
+		PositionWobbler w = button.GetComponent<PositionWobbler>();
+		w.resolution = 2f;
+		World.Run("wait 2");
 		Vector3 at = button.localPosition;
 		World.Run("wait 20");
 		Assert.NotEqual(at, button.localPosition);
+		Assert.InRange(button.localPosition.x - 1f, 0f, w.intensityX);
 
 		World.Start("GAME_MAIN", 3);
 		World.Run("wait 5\ntap 0 Jump\nwait 30\npos player0 -40 -6\nwait 60");

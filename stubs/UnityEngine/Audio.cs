@@ -21,6 +21,8 @@ namespace UnityEngine {
 		public float volume { get; set; } = 1f;
 		// Every clip given to PlayOneShot, oldest first.
 		public List<AudioClip> oneShots { get; } = new List<AudioClip>();
+		// The volume each of them started at: the source's volume times the one-shot's scale.
+		public List<float> oneShotVolumes { get; } = new List<float>();
 
 		public void Play () {
 			isPlaying = true;
@@ -44,11 +46,12 @@ namespace UnityEngine {
 		}
 
 		public void PlayOneShot (AudioClip clip) {
-			oneShots.Add(clip);
+			PlayOneShot(clip, 1f);
 		}
 
 		public void PlayOneShot (AudioClip clip, float volumeScale) {
 			oneShots.Add(clip);
+			oneShotVolumes.Add(volume * volumeScale);
 		}
 	}
 }
