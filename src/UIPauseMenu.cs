@@ -121,16 +121,15 @@ public class UIPauseMenu : MonoBehaviour
 		
 		
 
-		// Forced selection is delayed 0.25 s of scaled time, so it assumes timeScale is above 0.
+		// Forced selection is delayed 0.25 s of real time, so it also happens while paused.
 		StartCoroutine(FORCE_SELECT());
 	}
 
 	
 	IEnumerator FORCE_SELECT()
 	{
-		// WaitForSeconds uses scaled time, so this never finishes while the game is paused at
-		// timeScale 0.
-		yield return new WaitForSeconds(0.25f);
+		// Real time, as the game is paused at timeScale 0 while this menu is open.
+		yield return new WaitForSecondsRealtime(0.25f);
 		
 		UnityEngine.EventSystems.EventSystem.current.SetSelectedGameObject(FIRST_SELECTED);
 		FIRST_SELECTED.GetComponent<UISelectable>().StartSelected(false);

@@ -101,7 +101,7 @@ public class UISelectable : MonoBehaviour, ISelectHandler, IPointerEnterHandler,
 
 	public void SetDeselected()
 	{
-		if (UIManager.selectedButton == buttonSelf)
+		if (UIManager.selectedButton == this)
 		{
 			UIManager.selectedButton = null;
 		}
@@ -150,7 +150,7 @@ public class UISelectable : MonoBehaviour, ISelectHandler, IPointerEnterHandler,
 		}
 
 		// Only one button is highlighted at a time; the previous one animates back down.
-		if (UIManager.selectedButton != null && UIManager.selectedButton != buttonSelf)
+		if (UIManager.selectedButton != null && UIManager.selectedButton != this)
 		{
 			UIManager.selectedButton.SetDeselected();
 		}

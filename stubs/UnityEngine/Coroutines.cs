@@ -1,4 +1,4 @@
-// Stands in for Unity's coroutines: Coroutine, YieldInstruction, WaitForSeconds, WaitForEndOfFrame, AsyncOperation.
+// Stands in for Unity's coroutines: Coroutine, YieldInstruction, WaitForSeconds, WaitForSecondsRealtime, WaitForEndOfFrame, AsyncOperation.
 using System;
 using System.Collections;
 
@@ -11,6 +11,20 @@ namespace UnityEngine {
 	}
 
 	public sealed class WaitForEndOfFrame : YieldInstruction {}
+
+	// Yielded as an IEnumerator: runs as a nested coroutine, one step a frame, until keepWaiting is false.
+	public abstract class CustomYieldInstruction : IEnumerator {
+		public abstract bool keepWaiting { get; }
+		public object Current { get { return null; } }
+		public bool MoveNext () { return keepWaiting; }
+		public virtual void Reset () {}
+	}
+
+	public class WaitForSecondsRealtime : CustomYieldInstruction {
+		readonly float until;
+		public WaitForSecondsRealtime (float time) { until = Time.realtimeSinceStartup + time; }
+		public override bool keepWaiting { get { return Time.realtimeSinceStartup < until; } }
+	}
 
 	public class AsyncOperation : YieldInstruction {
 		internal int scene;
