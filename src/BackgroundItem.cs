@@ -42,9 +42,8 @@ public class BackgroundItem : MonoBehaviour {
         // Scale is 5 times a random factor, e.g. minScale 0.2 and maxScale 0.4 give a uniform
         // scale between 1 and 2.
         transform.localScale = Vector3.one * 5.0f * Random.Range(minScale, maxScale);
-        // The current local z angle is added to the random angle and then multiplied onto the
-        // rotation, so the existing tilt counts twice.
-        transform.rotation *= Quaternion.AngleAxis(zeroRot + Random.Range(minRotation, maxRotation), Vector3.forward);
+        // The random angle is added to the current local z angle.
+        transform.localRotation = Quaternion.AngleAxis(zeroRot + Random.Range(minRotation, maxRotation), Vector3.forward);
 
 
         Color color;

@@ -110,8 +110,9 @@ public class DecalArea : MonoBehaviour {
                 hit = results[0];
                 RaycastHit2D hit2;
                 int numResults2;
-                numResults2 = Physics2D.RaycastNonAlloc(startA + (_transform.right * (jump * jumpHalf)), dir, results, _transform.localScale.y, canSpawnOn);
+                numResults2 = Physics2D.RaycastNonAlloc(startA + (_transform.right * jumpHalf), dir, results, _transform.localScale.y, canSpawnOn);
                 hit2 = results[0];
+                raycasts.Add(hit);
                 // Both rays must hit a solid collider. Triggers and misses leave a gap in the row.
                 if (numResults > 0 && numResults2 > 0 && !hit.collider.isTrigger && !hit2.collider.isTrigger)
                 {

@@ -257,8 +257,7 @@ public class GameManager : MonoBehaviour
 
     /// <summary>
     /// Ranks players by room, furthest first (smaller totalRooms minus index), then by squared
-    /// distance to that room's end. Two players at exactly the same distance would clash as
-    /// dictionary keys.
+    /// distance to that room's end. Players at exactly the same distance stay in activePlayers order.
     /// </summary>
     private void TrackPlayers(){
         if(roomList.Count == 0){
@@ -299,7 +298,7 @@ public class GameManager : MonoBehaviour
         leader = playerOrderList[0];
     }
 
-    private static SortedDictionary<float, Player> sortedByDist = new SortedDictionary<float, Player>();
+    private static SortedDictionary<float, Player> sortedByDist = new SortedDictionary<float, Player>(Comparer<float>.Create((a, b) => a < b ? -1 : 1)); //equal distances never match, so both players are kept
     private static SortedDictionary<int, List<Player>> sortedByRoom = new SortedDictionary<int, List<Player>>();
 
     public static List<Player> playerOrderList = new List<Player>();

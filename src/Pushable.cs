@@ -352,7 +352,7 @@ public class Pushable : MonoBehaviour {
             if (!squashInstantaneous && occupants == 0)
             {
                 down = false;
-                if (reboundScaleModifier != Vector2.one)
+                if (reboundScaleModifier != (Vector2)originalScale)
                 {
                     targetScale = reboundScaleModifier;
                     squished = true;

@@ -179,9 +179,8 @@ public class Room : MonoBehaviour {
         if (type == RoomSpawner.RoomType.R || type == RoomSpawner.RoomType.CBOTTOM || type == RoomSpawner.RoomType.CONTINUEFROMUP || type == RoomSpawner.RoomType.FINISH || type == RoomSpawner.RoomType.START)
             endDir = transform.right * width;
         else if (type == RoomSpawner.RoomType.D) {
-            // For D rooms the end is the midpoint of END L and END R. These are world positions,
-            // yet they still go through TransformPoint below.
-            endDir = (transform.Find("END L").position + transform.Find("END R").position) * 0.5f;
+            // For D rooms the end is the midpoint of END L and END R, in the room's own space.
+            endDir = (transform.Find("END L").localPosition + transform.Find("END R").localPosition) * 0.5f;
         } else if (type == RoomSpawner.RoomType.CTOP) {
             endDir = transform.up * -1 * height;
         } else if (type == RoomSpawner.RoomType.CCU) {
@@ -286,15 +285,13 @@ public class Room : MonoBehaviour {
         if (p == null)
             return;
         
-        // Assigned before any first-entry indexing below, so a player entering an unlisted room
-        // briefly gets that room's old roomIndex.
-        p.currentRoomIndex = roomIndex;
         if (!GameManager.roomList.Contains(this)) {
             // The index is the order in which players first reach rooms, not the order of
             // generation.
             roomIndex = GameManager.roomList.Count;
             GameManager.roomList.Add(this);
         }
+        p.currentRoomIndex = roomIndex;
         if (type == RoomSpawner.RoomType.D || type == RoomSpawner.RoomType.CTOP) {
                cam.vertRoomsOccupied.Add(this);
         }

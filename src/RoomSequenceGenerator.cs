@@ -34,15 +34,14 @@ public class RoomSequenceGenerator : MonoBehaviour {
         visited.Add(Vector2.zero);
         spawned++;
         AddRoom(firstDir);
-        return dirSequence;
+        return recursionCounter > 128 ? CreateSequence(totalRooms) : dirSequence; //just retry if it ends!!! simple. waow.
     }
 
     private void AddRoom(Dir direction) {
         recursionCounter++;
-        // A retry also resets recursionCounter. After it returns, this call returns too, so the
-        // fresh sequence stands.
+        // Past the cap this call returns at once, and every call above it returns right after,
+        // so the recursion unwinds before CreateSequence starts a fresh sequence.
         if (recursionCounter > 128) { //simpler and more robust! super cheap.
-            CreateSequence(totalRooms); //just retry if it ends!!! simple. waow.
             return;
         }
            
@@ -55,8 +54,8 @@ public class RoomSequenceGenerator : MonoBehaviour {
         bool foundPlace = false;
         int poopCounter = 0;
 
-        // The loop leaves through the break at its end, the continue paths that pick a new
-        // direction, or the 100-try cap.
+        // The loop leaves through the break at its end or at a loop-around, the continue paths
+        // that pick a new direction, or the 100-try cap.
         while (!isCaveRow || !isAboveCave || !isLeftColumn || !isRightColumn) {
             poopCounter++;
             if (poopCounter > 100) {
@@ -98,6 +97,7 @@ public class RoomSequenceGenerator : MonoBehaviour {
                             loopCheck.x += (lastHorizontalDirection == Dir.R ? 2 : -2);
                             if (visited.Contains(loopCheck)) {
                                 foundPlace = false;
+                                break; //rolled back below, like a 2 wide failure.
                             }
                         }
                     }
@@ -203,15 +203,14 @@ public class RoomSequenceGenerator : MonoBehaviour {
 
     private Dir GetDirWithConditions() {
         Dir direction;
-        // From 0 to 0.75: below 0.6 gives L (the R check below 0.3 is overwritten), and the rest
-        // gives U. The first steps never go down.
+        // From 0 to 0.75: below 0.3 gives R, below 0.6 gives L, and the rest gives U. The first
+        // steps never go down.
         if (dirSequence.Count < 3) {
             direction = Dir.U;
             float value = UnityEngine.Random.Range(0f, 0.75f);
             if (value < 0.3f) {
                 direction = Dir.R;
-            } 
-            if (value < 0.6f) {
+            } else if (value < 0.6f) {
                 direction = Dir.L;
             }
         } else if (dirSequence[dirSequence.Count-1] == Dir.D) {

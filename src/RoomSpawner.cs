@@ -490,8 +490,8 @@ public class RoomSpawner : MonoBehaviour
             }
             else
             {
-                lastLeft = lastRoom.TransformPoint(lastRoom.transform.Find("SIDEWALL").Find("END L").transform.localPosition);
-                lastRight = lastRoom.TransformPoint(lastRoom.transform.Find("SIDEWALL").Find("END R").transform.localPosition);
+                lastLeft = lastRoom.transform.Find("SIDEWALL").Find("END L").position;
+                lastRight = lastRoom.transform.Find("SIDEWALL").Find("END R").position;
             }
 
             Vector3 lastPos = lastRight;

@@ -235,7 +235,7 @@ public class SmoothCamera : MonoBehaviour
                     y += priority * (pos.y);
 
                     // smoothlook velocity factor
-                    velocity += player.rbody.velocity * 0.2f;
+                    velocity += priority * player.rbody.velocity * 0.2f;
                 }
 
                 if (priorityTotal != 0)

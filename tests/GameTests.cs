@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -49,6 +50,8 @@ public class GameTests {
 			float away = -Mathf.Sign(rooms[i + 1].transform.position.x - rooms[i].transform.position.x);
 			Assert.Equal(rooms[i - 1].transform.position.x + 7 * away, rooms[i].transform.Find("Collision/SIDEWALL").position.x, 3);
 		}
+		// A D room ends between its END markers, 10 below its middle.
+		foreach (Room d in rooms.Where(r => r.type == RoomSpawner.RoomType.D)) Assert.True(d.endPos == (Vector2)d.transform.position + Vector2.down * 10, d.name + " ends at " + d.endPos);
 		Booster b = rooms.First(r => r.name.StartsWith("R1")).GetComponentsInChildren<Booster>(true).Single(x => x.gameObject.activeSelf);
 		Assert.NotNull(b.transform.Find("Graphic"));
 		Assert.Equal(25, b.minStrength);
@@ -64,6 +67,12 @@ public class GameTests {
 		Assert.Equal(ColorManager.seedColor, Colours(cm.inkBubbleMaterial)["_BaseColor"]);
 		foreach (Material m in new[] { cm.slipperyMaterial, cm.boosterMaterial, cm.giftMat }) Assert.True(Colours(m).ContainsKey("_BaseColor"), m.name);
 		Assert.Equal(ColorManager.colorBG, UnityEngine.Object.FindObjectOfType<GradientBackground>().bottomColor);
+		// A set sequence with a CBOTTOM right under a CTOP: its side wall goes one past the left end of the CTOP's side wall.
+		World.Start("GAME_MAIN", 3);
+		Host.B.Set(Host.B.Set(UnityEngine.Object.FindObjectOfType<RoomSpawner>(), "overrideSequence", true), "sequence", "RRDRR");
+		World.Run("wait 2");
+		rooms = Rooms();
+		Assert.Equal(rooms[1].transform.Find("SIDEWALL/END L").position.x - 1, rooms[2].transform.Find("Collision/SIDEWALL").position.x, 3);
 	}
 
 	/// <summary>The colours set on a material.</summary>
@@ -80,11 +89,23 @@ public class GameTests {
 		Assert.True(start.objectLayer.gameObject.activeSelf);
 		Assert.False(finish.objectLayer.gameObject.activeSelf);
 		Assert.True(Poolables(start.transform.position) > 0);
+		// The surface is sampled once: another init keeps the same points.
+		DecalArea area = start.objectLayer.GetComponentsInChildren<DecalArea>(true)[0];
+		int points = ((List<Vector2>)Host.B.Get(area, "points")).Count;
+		area.InitStateAtLevelGen();
+		Assert.Equal(points, ((List<Vector2>)Host.B.Get(area, "points")).Count);
 		World.Run("pos \"Main Camera\" " + finish.transform.position.x + " " + finish.transform.position.y + "\nwait 90");
 		Assert.False(start.objectLayer.gameObject.activeSelf);
 		Assert.Equal(0, Poolables(start.transform.position));
 		Assert.True(finish.objectLayer.gameObject.activeSelf);
 		Assert.True(Poolables(finish.transform.position) > 0);
+		// Flatgrass drawn at twice its size, with no rebound modifier, rustles each time it is entered.
+		Transform fg = ((Transform[])Host.B.Get(UnityEngine.Object.FindObjectOfType<DecalManager>(), "decals"))[2];
+		fg.Find("INNER").localScale = new Vector3(2, 2, 1);
+		Pushable grass = UnityEngine.Object.Instantiate(fg).GetComponent<Pushable>();
+		grass.Init();
+		foreach (string m in new[] { "OnTriggerEnter2D", "OnTriggerExit2D", "OnTriggerEnter2D" }) grass.gameObject.SendMessage(m, GameManager.gift.GetComponent<Collider2D>());
+		Assert.Equal(2, grass.GetComponent<AudioSource>().oneShots.Count);
 	}
 
 	[Fact]
@@ -252,6 +273,14 @@ public class GameTests {
 			}
 			Assert.Equal(cells.Count, cells.Distinct().Count());
 		}
+		// A hundred rooms with seed 93 start over 21 times, each after unwinding, so 1 MB of stack (a game's main thread) is enough.
+		RoomSequenceGenerator gen = new GameObject("gen").AddComponent<RoomSequenceGenerator>();
+		UnityEngine.Random.InitState(93);
+		List<Dir> seq = null;
+		Thread t = new Thread(() => seq = gen.CreateSequence(100), 1 << 20);
+		t.Start();
+		t.Join();
+		Assert.True(seq.Count >= 100);
 	}
 
 	[Fact]
@@ -344,12 +373,12 @@ public class GameTests {
 		Vector2 up = World.Find("room1/Objects/Booster(Clone)/Graphic").transform.up;
 		Assert.InRange(a.rbody.velocity.magnitude, 25, 35);
 		Assert.InRange(Vector2.Dot(up, a.rbody.velocity.normalized), 0.999f, 1.001f);
-		World.Run("pos player0 0 -8.6 room5\npos player1 -1.2 -8.6 room5\nenter player0/SquishHitbox room5\nwait 60\nenter player1/SquishHitbox room5/Objects/SeedSwitch(Clone)");
+		World.Run("pos player0 0 -8.6 room4\npos player1 -1.2 -8.6 room4\nenter player0/SquishHitbox room4\nwait 60\nenter player1/SquishHitbox room4/Objects/SeedSwitch(Clone)");
 		Assert.True(b.isInked);
-		Transform target = Rooms()[5].GetComponentsInChildren<SlamSwitchTarget>().Single().transform;
+		Transform target = Rooms()[4].GetComponentsInChildren<SlamSwitchTarget>().Single().transform;
 		float y = target.localPosition.y;
 		Until(() => target.localPosition.y > y + 2.99f, 200);
-		World.Run("pos player0 0 -8.6 room5\npos player1 -1.2 -8.6 room5\nwait 2\ntap 1 Kick\nwait 8\nenter player0/PresentCatcher GIFT");
+		World.Run("pos player0 0 -8.6 room4\npos player1 -1.2 -8.6 room4\nwait 2\ntap 1 Kick\nwait 8\nenter player0/PresentCatcher GIFT");
 		Assert.True(Achieved("BLIND_LUCK"));
 		Until(() => !b.isInked, 200);
 	}
