@@ -115,9 +115,7 @@ public class Feet : MonoBehaviour {
         float far_collider = 9f;
         int numRays = Physics2D.RaycastNonAlloc(startPos, scanDir, single_ray_results, far_collider, canHit);
         RaycastHit2D raycastResult = single_ray_results[0];
-        // A zero hit point stands in for "no hit". A real hit exactly at the world origin would be
-        // ignored.
-        if (raycastResult.point != Vector2.zero && !raycastResult.collider.isTrigger && !raycastResult.collider.CompareTag("Player")) {
+        if (numRays > 0 && !raycastResult.collider.isTrigger && !raycastResult.collider.CompareTag("Player")) {
             float distance = Vector2.Distance(raycastResult.point, startPos);
             if (distance < near_collider) {
                 return;

@@ -35,6 +35,7 @@ public class Gift : MonoBehaviour {
 
 	SVGRenderer shadowRenderer;
 	LayerMask shadowLayerMask;
+	float shadowScaleY;
 
 	[HideInInspector] public bool alive = true;
 
@@ -106,6 +107,7 @@ public class Gift : MonoBehaviour {
 		// The shadow is reparented so it stays put while the gift moves and rotates, and it is
 		// tweened separately.
 		shadow.parent = transform.parent;
+		shadowScaleY = shadow.localScale.y;
 		shadowLayerMask = LayerMask.GetMask("Level");
 
 		originalScale = transform.localScale;
@@ -212,6 +214,8 @@ public class Gift : MonoBehaviour {
 
 			Vector2 scale = shadow.localScale;
 			scale.x = 1 + t * 0.5f;
+			// The bored shrink flattens the shadow, so its height is restored here too.
+			scale.y = shadowScaleY;
 			shadow.localScale = scale;
 
 			Color color = shadowRenderer.color;
@@ -265,7 +269,7 @@ public class Gift : MonoBehaviour {
 		StopAllCoroutines();
 		// This catches a gift ejected inside level geometry, for example when released against a
 		// wall.
-		Collider2D[] overlapColliders = Physics2D.OverlapBoxAll(transform.position, Vector2.one * 0.05f, overlapLayerMask);
+		Collider2D[] overlapColliders = Physics2D.OverlapBoxAll(transform.position, Vector2.one * 0.05f, 0f, overlapLayerMask);
 		// check sneaky overlaps
 		foreach (Collider2D c in overlapColliders) {
 			bool overlappingGift = !c.isTrigger && c.gameObject.layer == giftLayerMask;
@@ -385,7 +389,7 @@ public class Gift : MonoBehaviour {
 		goingToSpawn = false;
 
 		free = true;
-		_collider.enabled = true;
+		_collider.enabled = false;
 
 		// The rigidbody becomes kinematic so the hidden gift stays put until the next spawn.
 		rbody.isKinematic = true;

@@ -119,7 +119,7 @@ public class Hat : MonoBehaviour {
 
         // A FixedHat rides on the head with physics off. Any other hat hangs from the regular
         // parent with its rigidbody simulated.
-        if (activeHat.CompareTag("FixedHat") && rbody.simulated) {
+        if (activeHat.CompareTag("FixedHat")) {
             rbody.simulated = false;
             transform.parent = head;
             Go.killAllTweensWithTarget(transform);

@@ -13,10 +13,12 @@ public class Head : MonoBehaviour {
     }
 
     Vector3 headScaleInitial;
+    Vector3 inkSplatScale;
 
     private void Start() {
         player = GetComponentInParent<Player>();
         inkSplat.gameObject.SetActive(false);
+        inkSplatScale = inkSplat.localScale;
         inkSplat.GetComponent<SVGRenderer>().color = ColorManager.seedColor;
         // Stores the world scale and uses it later as the local target. This assumes the parents
         // are at unit scale.
@@ -169,8 +171,8 @@ public class Head : MonoBehaviour {
     public void EnableInkSplat() {
         inkSplat.gameObject.SetActive(true);
         Go.killAllTweensWithTarget(inkSplat);
-        Vector3 scale = inkSplat.localScale;
-        // The splat snaps wide and flat, then springs back to the scale it had before.
+        Vector3 scale = inkSplatScale;
+        // The splat snaps wide and flat, then springs back to its resting scale.
         inkSplat.localScale = new Vector3(scale.x * 1.4f, scale.y * 0.4f);
 
         GoTweenConfig config = new GoTweenConfig()

@@ -66,6 +66,7 @@ public class PlayerCreator : MonoBehaviour {
 		// visit.
 		joinedPlayers = new List<Player>();
 		unspawnedPlayers = new List<UnspawnedPlayer>();
+		Statuses = new Dictionary<Player, SpawnPoint>();
 
 		transitionManager = FindObjectOfType<TransitionManager>();
 		if ( transitionManager == null ) {

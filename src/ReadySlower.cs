@@ -29,13 +29,14 @@ public class ReadySlower : MonoBehaviour {
 	}
 
 	void OnTriggerExit2D ( Collider2D other ) {
-		if ( !other.CompareTag("SquishHitbox") && other.isTrigger ) return;
+		if ( !other.CompareTag("SquishHitbox") || !other.isTrigger ) return;
+		Player p = other.GetComponentInParent<Player>();
 		for ( int i = 0; i < players.Count; i++ ) {
 			// The count never goes below zero.
-			if ( players[i].flatgrasses_occupied > 0 ) {
+			if ( players[i] == p && players[i].flatgrasses_occupied > 0 ) {
 				players[i].flatgrasses_occupied--;
 			}
 		}
-		players.Clear();
+		players.Remove(p);
 	}
 }

@@ -264,8 +264,9 @@ public class Tentacles : MonoBehaviour {
             tentaclePoints[grabber] = target.point - offset_grab;
             Transform L = myToeSprings[grabber];
             L.position = target.point + offset_grab * 2;
-            // StartHanging runs only on entering the grab state, not every step.
-            if (hanging[grabber] != 2) myLegs[grabber].StartHanging();
+            // StartHanging runs only on entering the grab state, not every step. The leg loop above
+            // has already reset hanging, so the last step's grab is read from the leg.
+            if (!myLegs[grabber].grabbing) myLegs[grabber].StartHanging();
 
             hanging[grabber] = 2;
         }

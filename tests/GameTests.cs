@@ -150,6 +150,10 @@ public class GameTests {
 		Assert.True(World.Find("player0/LEG1").GetComponent<Leg>().kicking);
 		Assert.False(q.canControl);
 		Assert.True(q.rbody.velocity.x < 0);
+		World.Run("enter player0/LedgeBody room0/Collision/Ceiling");
+		for (int i = 0; i < 6; i++) World.Run("pos player0 0 8.15 room0\nwait 1");
+		Assert.True(World.Find("player0/LEG3").GetComponent<Leg>().grabbing);
+		Assert.True(World.Find("player0/LEG3").GetComponent<LineRenderer>().endWidth > 0.6f);
 	}
 
 	[Fact]
@@ -170,9 +174,12 @@ public class GameTests {
 		Assert.InRange(g.rbody.velocity.x, 10.5f, 12f);
 		Assert.InRange(g.rbody.velocity.y, 21.5f, 23f);
 		Assert.InRange(Until(() => !g.alive, 700), 590, 660);
+		Assert.False(g.GetComponent<Collider2D>().enabled);
 		World.Run("pos player0 -5 -8.6\npos player1 15 -8.6\nwait 10");
 		Assert.Same(a, GameManager.leader);
 		Until(() => g.alive, 300);
+		World.Run("wait 2");
+		Assert.Equal(1f, World.Find("SHADOW").transform.localScale.y);
 		Assert.True(g.transform.position.x < -7);
 		Assert.InRange(g.transform.position.y, -9f, -8f);
 	}
@@ -375,11 +382,14 @@ public class GameTests {
 		Assert.InRange(Vector2.Dot(up, a.rbody.velocity.normalized), 0.999f, 1.001f);
 		World.Run("pos player0 0 -8.6 room4\npos player1 -1.2 -8.6 room4\nenter player0/SquishHitbox room4\nwait 60\nenter player1/SquishHitbox room4/Objects/SeedSwitch(Clone)");
 		Assert.True(b.isInked);
+		Transform ink = World.Find("player1/Head/HeadSprite/InkSplat").transform;
+		b.head.EnableInkSplat();
 		Transform target = Rooms()[4].GetComponentsInChildren<SlamSwitchTarget>().Single().transform;
 		float y = target.localPosition.y;
 		Until(() => target.localPosition.y > y + 2.99f, 200);
 		World.Run("pos player0 0 -8.6 room4\npos player1 -1.2 -8.6 room4\nwait 2\ntap 1 Kick\nwait 8\nenter player0/PresentCatcher GIFT");
 		Assert.True(Achieved("BLIND_LUCK"));
 		Until(() => !b.isInked, 200);
+		Assert.Equal(Vector3.one, ink.localScale);
 	}
 }

@@ -108,6 +108,9 @@ public class SelectTests {
 			if (seen.Count == 1) Assert.Equal("Head", p.hat.transform.parent.name);
 		}
 		Assert.Equal(new[] { 2, 3, 4, 5, 0 }, seen);
+		p.hat.SetHat(2);
+		p.hat.SetHat(4);
+		Assert.Equal("Head", p.hat.transform.parent.name);
 	}
 
 	[Fact]
@@ -141,10 +144,14 @@ public class SelectTests {
 		Join(0, 1);
 		World.Run("enter player0/SquishHitbox ReadyZone\nenter player1/SquishHitbox ReadyZone\nwait 70");
 		Assert.Equal("2...", Text("ReadyZone/ReadyText"));
+		World.Run("exit player0 ReadyZone");
 		Assert.Equal(1, P(1).flatgrasses_occupied);
 		World.Run("exit player1/SquishHitbox ReadyZone\nwait 200");
 		Assert.Equal(Lean.Localization.LeanLocalization.GetTranslationText("ready?"), Text("ReadyZone/ReadyText"));
 		Assert.Equal(0, P(1).flatgrasses_occupied);
+		Assert.Equal(1, P(0).flatgrasses_occupied);
+		World.Run("exit player0/SquishHitbox ReadyZone");
+		Assert.Equal(0, P(0).flatgrasses_occupied);
 		Assert.Equal("SELECT_SCREEN", SceneManager.GetActiveScene().name);
 		Assert.Empty(PersistentPlayerInfo.controllers);
 	}

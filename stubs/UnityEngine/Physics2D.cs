@@ -229,8 +229,8 @@ namespace UnityEngine {
 			return Fill(results);
 		}
 
-		public static Collider2D[] OverlapBoxAll (Vector2 point, Vector2 size, float angle) {
-			Overlap(QueryBox(point, size, angle), DefaultRaycastLayers);
+		public static Collider2D[] OverlapBoxAll (Vector2 point, Vector2 size, float angle, int layerMask = DefaultRaycastLayers) {
+			Overlap(QueryBox(point, size, angle), layerMask);
 			return found.ToArray();
 		}
 
