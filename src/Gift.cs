@@ -35,7 +35,7 @@ public class Gift : MonoBehaviour {
 
 	SVGRenderer shadowRenderer;
 	LayerMask shadowLayerMask;
-	float shadowScaleY;
+	Vector3 shadowScale;
 
 	[HideInInspector] public bool alive = true;
 
@@ -107,7 +107,7 @@ public class Gift : MonoBehaviour {
 		// The shadow is reparented so it stays put while the gift moves and rotates, and it is
 		// tweened separately.
 		shadow.parent = transform.parent;
-		shadowScaleY = shadow.localScale.y;
+		shadowScale = shadow.localScale;
 		shadowLayerMask = LayerMask.GetMask("Level");
 
 		originalScale = transform.localScale;
@@ -214,8 +214,6 @@ public class Gift : MonoBehaviour {
 
 			Vector2 scale = shadow.localScale;
 			scale.x = 1 + t * 0.5f;
-			// The bored shrink flattens the shadow, so its height is restored here too.
-			scale.y = shadowScaleY;
 			shadow.localScale = scale;
 
 			Color color = shadowRenderer.color;
@@ -449,6 +447,8 @@ public class Gift : MonoBehaviour {
 		Vector3 flattenedScale = originalScale * 0.5f;
 		flattenedScale.y = 0f;
 		transform.localScale = flattenedScale;
+		// The bored shrink left the shadow at zero scale.
+		shadow.localScale = shadowScale;
 
 		giftTweenConfig.clearEvents();
 		giftTweenConfig.clearProperties();
