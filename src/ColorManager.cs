@@ -164,21 +164,19 @@ public class ColorManager : MonoBehaviour
         float saturationBooster = darkBG ? 0.75f : 0.7f;
         float valueBooster = darkBG ? 0.9f : 0.8f;
 
-        float valueParticle = darkBG ? saturationBooster - 0.15f : saturationBooster;
-        float saturationParticle = darkBG ? 1f : 0.55f;
+        float saturationParticle = darkBG ? saturationBooster - 0.15f : saturationBooster;
+        float valueParticle = darkBG ? 1f : 0.55f;
 
         Color colorBooster = Color.HSVToRGB(hueBooster, saturationBooster, valueBooster);
-        // Saturation and value arguments are the reverse of their names here, so the particle
-        // colour uses valueParticle as saturation.
-        Color colorParticle = Color.HSVToRGB(hueBooster, valueParticle, saturationParticle);
+        Color colorParticle = Color.HSVToRGB(hueBooster, saturationParticle, valueParticle);
 
-        Color trollBooster = darkBG ? colorBooster : colorParticle;
+        Color boosterParticleColor = darkBG ? colorBooster : colorParticle;
 
         boosterMaterial.SetColor("_BaseColor", colorBooster);
 
         if (boosterParticleMaterial != null)
         {
-            boosterParticleMaterial.SetColor("_BaseColor", trollBooster);
+            boosterParticleMaterial.SetColor("_BaseColor", boosterParticleColor);
 
 
         }

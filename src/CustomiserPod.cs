@@ -96,17 +96,17 @@ public class CustomiserPod : MonoBehaviour {
 
 		GoTweenConfig mainConfig = new GoTweenConfig().setEaseType( GoEaseType.BackOut ).scale( 1f, false );
 		GoTweenConfig nextPrevConfig = new GoTweenConfig().setEaseType( GoEaseType.BackOut ).scale( oldScaleMain, false );
-		GoTween n = new GoTween( scribble.transform, 1f, mainConfig );
-		GoTween p = new GoTween( scribblePrev.transform, 1f, nextPrevConfig );
-		GoTween m = new GoTween( scribbleNext.transform, 1f, nextPrevConfig );
+		GoTween mainGrow = new GoTween( scribble.transform, 1f, mainConfig );
+		GoTween prevGrow = new GoTween( scribblePrev.transform, 1f, nextPrevConfig );
+		GoTween nextGrow = new GoTween( scribbleNext.transform, 1f, nextPrevConfig );
 
 
 		// Staggered growth: prev starts at 0.5 s, main at 0.575 s and next at 0.65 s. The flow is
 		// kept so SwitchMode can destroy it if it is still running.
 		initScribbles = new GoTweenFlow();
-		initScribbles.insert( 0.5f, p );
-		initScribbles.insert( 0.575f, n );
-		initScribbles.insert( 0.65f, m );
+		initScribbles.insert( 0.5f, prevGrow );
+		initScribbles.insert( 0.575f, mainGrow );
+		initScribbles.insert( 0.65f, nextGrow );
 		initScribbles.autoRemoveOnComplete = true;
 		initScribbles.play();
 
@@ -168,14 +168,14 @@ public class CustomiserPod : MonoBehaviour {
 			// grow back all scale
 			GoTweenConfig mainConfig = new GoTweenConfig().setEaseType( GoEaseType.BackOut ).scale( oldScaleMain, false );
 			GoTweenConfig nextPrevConfig = new GoTweenConfig().setEaseType( GoEaseType.BackOut ).scale( oldScaleNP, false );
-			GoTween n = new GoTween( hattle.transform, 1f, mainConfig );
-			GoTween p = new GoTween( hattlePrev.transform, 1f, nextPrevConfig );
-			GoTween m = new GoTween( hattleNext.transform, 1f, nextPrevConfig );
+			GoTween mainGrow = new GoTween( hattle.transform, 1f, mainConfig );
+			GoTween prevGrow = new GoTween( hattlePrev.transform, 1f, nextPrevConfig );
+			GoTween nextGrow = new GoTween( hattleNext.transform, 1f, nextPrevConfig );
 
 			GoTweenFlow hatGrow = new GoTweenFlow();
-			hatGrow.insert( 0.5f, p );
-			hatGrow.insert( 0.575f, n );
-			hatGrow.insert( 0.65f, m );
+			hatGrow.insert( 0.5f, prevGrow );
+			hatGrow.insert( 0.575f, mainGrow );
+			hatGrow.insert( 0.65f, nextGrow );
 			hatGrow.autoRemoveOnComplete = true;
 			hatGrow.play();
 
@@ -227,10 +227,10 @@ public class CustomiserPod : MonoBehaviour {
 		int currIndex = colours.IndexOf( player.headColor );
 
 		Color target = Color.black;
-		List<Color> pedColors = new List<Color>();
+		List<Color> takenColors = new List<Color>();
 		foreach ( Player p in PlayerCreator.joinedPlayers ) {
 			if ( p == player ) continue;
-			pedColors.Add( p.headColor );
+			takenColors.Add( p.headColor );
 		}
 
 		do {
@@ -238,7 +238,7 @@ public class CustomiserPod : MonoBehaviour {
 			if ( currIndex > colours.Count - 1 ) currIndex = 0;
 			if ( currIndex < 0 ) currIndex = colours.Count - 1;
 			target = colours[ currIndex ];
-		} while ( pedColors.Contains( target ) );
+		} while ( takenColors.Contains( target ) );
 
 		player.CycleColor( target );
 

@@ -95,10 +95,10 @@ public class DecalArea : MonoBehaviour {
         {
             // Sample count grows with width and density, e.g. width 4 and density 0.5 gives 8
             // rays, 0.125 apart in local units.
-            int num = Mathf.CeilToInt(_transform.localScale.x / (1f - density));
+            int rayCount = Mathf.CeilToInt(_transform.localScale.x / (1f - density));
             float jump = (1f - density) / _transform.localScale.x;
             float jumpHalf = 0.05f;
-            for (int i = 0; i < num; i++)
+            for (int i = 0; i < rayCount; i++)
             {
                 Vector3 startA = _transform.TransformPoint((Vector3.left * 0.5f) + (Vector3.up * 0.5f) + (Vector3.right * (jump * i)));
                 Vector3 dir = (_transform.up * -1.0f);

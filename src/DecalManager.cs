@@ -25,15 +25,15 @@ public class DecalManager : MonoBehaviour {
     [SerializeField]
     private Transform[] decals;
     private Transform[] flatties = new Transform[300];
-    private Transform[] pogs = new Transform[150];
-    private Transform[] bogs = new Transform[150];
+    private Transform[] foliage0 = new Transform[150];
+    private Transform[] foliage1 = new Transform[150];
     private Color color0, color1;
     
     public static List<GameObject> big_plant_meshes = new List<GameObject>();
 
     public static bool existent = false;
 
-    WaitForEndOfFrame helloupe = new WaitForEndOfFrame();
+    WaitForEndOfFrame endOfFrame = new WaitForEndOfFrame();
 
 	void Awake()
     {
@@ -71,12 +71,12 @@ public class DecalManager : MonoBehaviour {
         Transform t = allFoliageTypes[r];
         plants.Add(t);
         allFoliageTypes.Remove(t);
-        ObjectPool.Add(t, 150, pogs);
+        ObjectPool.Add(t, 150, foliage0);
         r = Random.Range(0, allFoliageTypes.Count);
         t = allFoliageTypes[r];
         plants.Add(t);
         allFoliageTypes.Remove(t);
-        ObjectPool.Add(t, 150, bogs);
+        ObjectPool.Add(t, 150, foliage1);
 
         // Each of the two foliage types gets its own tint.
         color0 = ColorManager.LogDecal();
@@ -90,7 +90,7 @@ public class DecalManager : MonoBehaviour {
     IEnumerator Start()
     {
         // Waits until every BigPlant Awake has registered its mesh before combining them.
-        yield return helloupe;
+        yield return endOfFrame;
 
         GameObject[] plant_grafix = big_plant_meshes.ToArray();
         StaticBatchingUtility.Combine(plant_grafix, this.transform.gameObject);
@@ -102,13 +102,13 @@ public class DecalManager : MonoBehaviour {
         {
             flatties[i].GetComponent<Pushable>().SetColor(ColorManager.flatGrassColor, true);
         }
-        for (int i = 0; i < pogs.Length; i++)
+        for (int i = 0; i < foliage0.Length; i++)
         {
-            pogs[i].GetComponent<Pushable>().SetColor(color0);
+            foliage0[i].GetComponent<Pushable>().SetColor(color0);
         }
-        for (int i = 0; i < bogs.Length; i++)
+        for (int i = 0; i < foliage1.Length; i++)
         {
-            bogs[i].GetComponent<Pushable>().SetColor(color1);
+            foliage1[i].GetComponent<Pushable>().SetColor(color1);
         }
         SVGRenderer.USE_CACHE = true;
     }

@@ -186,21 +186,21 @@ public class GameManager : MonoBehaviour
             GetComponent<PlayerAssigner>().enabled = true;
             numPlayers = 2;
             colors = playerColors.ToList();
-            var _h = new List<int>();
-            _h.Add(0);
-            _h.Add(0);
-            _h.Add(0);
-            _h.Add(0);
-            hats = _h;
+            var defaultHats = new List<int>();
+            defaultHats.Add(0);
+            defaultHats.Add(0);
+            defaultHats.Add(0);
+            defaultHats.Add(0);
+            hats = defaultHats;
             PersistentPlayerInfo.numPlayers = numPlayers;
             PersistentPlayerInfo.colors = playerColors.ToList();
             PersistentPlayerInfo.hatIndices = hats;
-            var _t = new List<int>();
-            _t.Add(0);
-            _t.Add(1);
-            _t.Add(2);
-            _t.Add(3);
-            PersistentPlayerInfo.controllers = _t;
+            var defaultControllers = new List<int>();
+            defaultControllers.Add(0);
+            defaultControllers.Add(1);
+            defaultControllers.Add(2);
+            defaultControllers.Add(3);
+            PersistentPlayerInfo.controllers = defaultControllers;
         }
 
         for (int i = 0; i < numPlayers; i++)

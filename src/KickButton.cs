@@ -95,10 +95,10 @@ public class KickButton : MonoBehaviour {
 		int currIndex = colours.IndexOf( player.headColor );
 
 		Color target = Color.black;
-		List<Color> pedColors = new List<Color>();
+		List<Color> takenColors = new List<Color>();
 		foreach ( Player p in PlayerCreator.joinedPlayers ) {
 			if ( p == player ) continue;
-			pedColors.Add( p.headColor );
+			takenColors.Add( p.headColor );
 		}
 
 		do {
@@ -106,7 +106,7 @@ public class KickButton : MonoBehaviour {
 			if ( currIndex > colours.Count - 1 ) currIndex = 0;
 			if ( currIndex < 0 ) currIndex = colours.Count - 1;
 			target = colours[ currIndex ];
-		} while ( pedColors.Contains( target ) );
+		} while ( takenColors.Contains( target ) );
 
 		player.CycleColor( target );
 	}

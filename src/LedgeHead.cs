@@ -5,12 +5,12 @@ using UnityEngine;
 public class LedgeHead : MonoBehaviour {
 
     Player player;
-    int layer_mask;
+    int level_layer;
     Transform _transform;
 
 	void Start () {
         player = GetComponentInParent<Player>();
-        layer_mask = LayerMask.NameToLayer("Level");
+        level_layer = LayerMask.NameToLayer("Level");
         _transform = transform;
 	}
 
@@ -18,9 +18,7 @@ public class LedgeHead : MonoBehaviour {
         if (other.isTrigger) {
             return;
         }
-        // Despite its name, layer_mask holds a layer index, which is compared directly against the
-        // collider's layer.
-        if (other.gameObject.layer == layer_mask) {
+        if (other.gameObject.layer == level_layer) {
             player.ledgeHead = true;
         }
     }
@@ -31,7 +29,7 @@ public class LedgeHead : MonoBehaviour {
         if (!_transform.parent.gameObject.activeInHierarchy) {
             return;
         }
-        if (other.gameObject.layer == layer_mask) {
+        if (other.gameObject.layer == level_layer) {
             player.ledgeHead = true;
         }
     }
@@ -41,7 +39,7 @@ public class LedgeHead : MonoBehaviour {
         }
         // Exiting any one Level collider clears the head flag. Stay restores it while the head is
         // still overlapping another.
-        if (other.gameObject.layer == layer_mask) {
+        if (other.gameObject.layer == level_layer) {
             player.ledgeHead = false;
         }
     }

@@ -19,7 +19,7 @@ public sealed class ObjectPool : MonoBehaviour
     /// </summary>
     /// <param name="original">Transform of the prefab you are going to instantiate</param>
     /// <param name="count">The amount of pooled objects you wish to create</param>
-    public static void Add(Transform original, int count, Transform[] gulf = null)
+    public static void Add(Transform original, int count, Transform[] instances = null)
     {
         int originalInstanceID = original.GetInstanceID();
 
@@ -32,8 +32,8 @@ public sealed class ObjectPool : MonoBehaviour
             Transform item = Instantiate(original, PoolPopulator.poolHolder.transform);
             Poolable poolBall = item.GetComponent<Poolable>();
             poolBall.O_ID = originalInstanceID;
-            if(gulf != null){
-                gulf[i] = item;
+            if(instances != null){
+                instances[i] = item;
             }
             
             objCloset[originalInstanceID].Enqueue(item);

@@ -46,37 +46,37 @@ public class RoomSequenceGenerator : MonoBehaviour {
         }
            
         Dir lastDir = dirSequence[dirSequence.Count - 1];
-        bool isLeftColumn = lastDir == Dir.U ? true : false;
-        bool isRightColumn = lastDir == Dir.U ? true : false;
-        bool isCaveRow = lastDir == Dir.R ? true : false;
-        bool isAboveCave = lastDir == Dir.L ? true : false;
+        bool triedUp = lastDir == Dir.U;
+        bool triedDown = lastDir == Dir.U;
+        bool triedLeft = lastDir == Dir.R;
+        bool triedRight = lastDir == Dir.L;
         bool addedExtra = false;
         bool foundPlace = false;
-        int poopCounter = 0;
+        int tries = 0;
 
         // The loop leaves through the break at its end or at a loop-around, the continue paths
         // that pick a new direction, or the 100-try cap.
-        while (!isCaveRow || !isAboveCave || !isLeftColumn || !isRightColumn) {
-            poopCounter++;
-            if (poopCounter > 100) {
+        while (!triedLeft || !triedRight || !triedUp || !triedDown) {
+            tries++;
+            if (tries > 100) {
                 break;
             }
             addedExtra = false;
             Vector2 newPos = visited[visited.Count - 1];
             if (direction == Dir.U) {
-                isLeftColumn = true;
+                triedUp = true;
                 newPos.y++;
             }
             if (direction == Dir.D) {
-                isRightColumn = true;
+                triedDown = true;
                 newPos.y--;
             }
             if (direction == Dir.L) {
-                isCaveRow = true;
+                triedLeft = true;
                 newPos.x--;
             }
             if (direction == Dir.R) {
-                isAboveCave = true;
+                triedRight = true;
                 newPos.x++;
             }
 
@@ -148,19 +148,19 @@ public class RoomSequenceGenerator : MonoBehaviour {
                             foundPlace = false;
                         } else { //horizontal to fill in the end around the corner
                             Vector2 otherNewPos = newPos + Vector2.left;
-                            Vector2 itHas2BeYouKnow = newPos + Vector2.left * 2;
+                            Vector2 farNewPos = newPos + Vector2.left * 2;
                             Vector2 otherNewPosAlt = newPos + Vector2.right;
-                            Vector2 itHas2BeYouKnowAlt = newPos + Vector2.right * 2;
-                            if (!visited.Contains(otherNewPos) && !visited.Contains(itHas2BeYouKnow)) { //right here right now! just go anywhere not visited plz. 
+                            Vector2 farNewPosAlt = newPos + Vector2.right * 2;
+                            if (!visited.Contains(otherNewPos) && !visited.Contains(farNewPos)) { //right here right now! just go anywhere not visited plz. 
                                 visited.Add(otherNewPos);
-                                visited.Add(itHas2BeYouKnow);
+                                visited.Add(farNewPos);
                                 dirSequence.Add(Dir.L); dirSequence.Add(Dir.L);
                                 addedExtra = true;
                                 foundPlace = true;
                                 spawned += 2;
-                            } else if (!visited.Contains(otherNewPosAlt) && !visited.Contains(itHas2BeYouKnowAlt)) {// try the other direction if the other is visited or something
+                            } else if (!visited.Contains(otherNewPosAlt) && !visited.Contains(farNewPosAlt)) {// try the other direction if the other is visited or something
                                 visited.Add(otherNewPosAlt);
-                                visited.Add(itHas2BeYouKnowAlt);
+                                visited.Add(farNewPosAlt);
                                 dirSequence.Add(Dir.R); dirSequence.Add(Dir.R);
                                 addedExtra = true;
                                 foundPlace = true;

@@ -139,11 +139,11 @@ public class TrapVersionControl : MonoBehaviour {
                 // Matches by the name up to the first space, e.g. "Block (3)" uses the cached
                 // "Block" shape; only path 0 is replaced.
                 string prefabName = pc.name.Split(' ')[0];
-                Vector2[] vector2Array;
+                Vector2[] points;
 
-                if (simpleTileColliders.TryGetValue(prefabName, out vector2Array))
+                if (simpleTileColliders.TryGetValue(prefabName, out points))
                 {
-                    pc.SetPath(0, vector2Array);
+                    pc.SetPath(0, points);
                 }
             }
          }

@@ -17,9 +17,9 @@ public class UnspawnedPlayer : MonoBehaviour {
         this.player = player;
         // The hat is copied only in the GAME_MAIN scene; the head colour is always copied.
         if (sceneName == "GAME_MAIN") {
-            SVGRenderer thisone = player.hat.GetActiveSVG();
-            hat.vectorGraphics = thisone.vectorGraphics;
-            hat.sortingOrder = thisone.sortingOrder;
+            SVGRenderer activeHat = player.hat.GetActiveSVG();
+            hat.vectorGraphics = activeHat.vectorGraphics;
+            hat.sortingOrder = activeHat.sortingOrder;
         }
         headRenderer.color = player.headColor;
     }
