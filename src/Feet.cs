@@ -19,7 +19,6 @@ public class Feet : MonoBehaviour {
     private void Start() {
         player = transform.GetComponentInParent<Player>();
         player_transform = player.transform;
-        DummyHead dh = GameManager.dummyHead;
     }
 
     RaycastHit2D[] single_ray_results = new RaycastHit2D[1];
@@ -173,10 +172,10 @@ public class Feet : MonoBehaviour {
 
         float near_collider = 2f;
         float far_collider = 9f;
-        int num = Physics2D.RaycastNonAlloc(startPos, scanDir, single_ray_results, far_collider, canHit);
+        int numRays = Physics2D.RaycastNonAlloc(startPos, scanDir, single_ray_results, far_collider, canHit);
         RaycastHit2D raycastResult = single_ray_results[0];
 
-        if (num > 0) {
+        if (numRays > 0) {
             // Trigger colliders are ignored unless they are tagged PartyRoom.
             if (!raycastResult.collider.isTrigger || (raycastResult.collider.isTrigger && raycastResult.collider.CompareTag("PartyRoom"))) {
                 if (!raycastResult.collider.CompareTag("Player") && !raycastResult.collider.CompareTag("DummyHead")) {

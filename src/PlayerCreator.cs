@@ -135,9 +135,8 @@ public class PlayerCreator : MonoBehaviour {
 
 		int n = HARDWIRED_MAX_PLAYERS;
 
-		List<int> hatIndices = PersistentPlayerInfo.hatIndices;
 		// Every player starts on hat 0.
-		hatIndices = new List<int>() { 0, 0, 0, 0 };
+		List<int> hatIndices = new List<int>() { 0, 0, 0, 0 };
 
 		PersistentPlayerInfo.numPlayers = n;
 		PersistentPlayerInfo.colors = playerColors.ToList();

@@ -28,7 +28,7 @@ public class PlayerShadow : MonoBehaviour {
 
 
     void FixedUpdate() {
-        Vector2 wow = _ptransform.position;
+        Vector2 playerPos = _ptransform.position;
 
         if (!player.gameObject.activeInHierarchy) {
             svgRenderer.enabled = false;
@@ -42,8 +42,8 @@ public class PlayerShadow : MonoBehaviour {
         Vector2 castDir = Vector2.down;
         // Two rays 0.1 either side of the player; both must hit a non-trigger within 5 units,
         // otherwise the shadow is hidden.
-        int n_left = Physics2D.RaycastNonAlloc(wow - castRay, castDir, leftHits, distFactor, canHit);
-        int n_right = Physics2D.RaycastNonAlloc(wow + castRay, castDir, rightHits, distFactor, canHit);
+        int n_left = Physics2D.RaycastNonAlloc(playerPos - castRay, castDir, leftHits, distFactor, canHit);
+        int n_right = Physics2D.RaycastNonAlloc(playerPos + castRay, castDir, rightHits, distFactor, canHit);
         shadowRayL = leftHits[0];
         shadowRayR = rightHits[0];
         if (n_left > 0 && n_right > 0 && !shadowRayL.collider.isTrigger && !shadowRayR.collider.isTrigger) {
@@ -59,7 +59,7 @@ public class PlayerShadow : MonoBehaviour {
             svgRenderer.enabled = true;
             _transform.position = shadowPoint - (c * .1f);
 
-            Vector3 surfaceNormal = (Vector3)(-c);
+            Vector3 surfaceNormal = -c;
             _transform.up += (_transform.up - surfaceNormal) * .75f;
 
             bool hitTwice = false;
@@ -71,8 +71,8 @@ public class PlayerShadow : MonoBehaviour {
             // A wider pair of rays, 0.5 either side. If their hits differ in height by more than
             // 2, the ground is treated as an edge. The x scale then eases halfway toward 0.2 each
             // step instead of using the height-based width.
-            n_left = Physics2D.RaycastNonAlloc(wow - castRay, castDir, leftHits, distFactor2, canHit);
-            n_right = Physics2D.RaycastNonAlloc(wow + castRay, castDir, rightHits, distFactor2, canHit);
+            n_left = Physics2D.RaycastNonAlloc(playerPos - castRay, castDir, leftHits, distFactor2, canHit);
+            n_right = Physics2D.RaycastNonAlloc(playerPos + castRay, castDir, rightHits, distFactor2, canHit);
             leftRay = leftHits[0];
             rightRay = rightHits[0];
             if (n_left > 0 && n_right > 0) {

@@ -29,7 +29,7 @@ public class Pushable : MonoBehaviour {
     private Transform _transform;
     private float transformX;
     private AudioClipPlayer audio;
-    private Vector3 squashScaler = Vector3.one, squashedScale = (Vector2)Vector2.zero;
+    private Vector3 squashScaler = Vector3.one, squashedScale = Vector3.zero;
     private Vector3 pos;
     private Vector3 forwardVec;
     private Vector3 pivot;

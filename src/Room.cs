@@ -157,7 +157,7 @@ public class Room : MonoBehaviour {
         mainCamera = Camera.main;
         if (type == RoomSpawner.RoomType.START)
             InitStartRoom();
-        int width = (int)roomWidth; int height = (int)roomHeight;
+        int width = roomWidth; int height = roomHeight;
         //this section is used for editing rooms without spawning them as a sequence (type is none)
         if (type == RoomSpawner.RoomType.NONE) {
             // Lets a room placed by hand take its type from its name's first word, such as "CTOP

@@ -295,7 +295,7 @@ public class RoomSpawner : MonoBehaviour
         bool flipped = false;
 
         horizontalDir = sequence[0];
-        SpawnRoom(RoomType.START, Vector2.zero, horizontalDir == Dir.L ? true : false, Dir.R);
+        SpawnRoom(RoomType.START, Vector2.zero, horizontalDir == Dir.L, Dir.R);
 
         for (int i = 1; i < sequence.Count; i++)
         {
@@ -399,7 +399,7 @@ public class RoomSpawner : MonoBehaviour
                     pos.y += 1;
                     pos.x += next == Dir.R ? 1 : -1;
 
-                    flipped = next == Dir.L ? true : false;
+                    flipped = next == Dir.L;
                     SpawnRoom(type, pos, flipped, Dir.R);
                     // Skips the horizontal step already handled here.
                     i++;
@@ -422,7 +422,7 @@ public class RoomSpawner : MonoBehaviour
                         type = RoomType.CBOTTOM;
 
                         pos.y -= 1;
-                        flipped = (next2 == Dir.L ? true : false);
+                        flipped = next2 == Dir.L;
                         SpawnRoom(type, pos, flipped, next2);
                     }
 

@@ -161,7 +161,7 @@ public class SmoothCamera : MonoBehaviour
         for (int i = 0; i < triggers.Length; i++)
         {
             Rigidbody2D trigger = triggers[i];
-            this.offsets[i] = (Vector2)trigger.transform.localPosition;
+            this.offsets[i] = trigger.transform.localPosition;
             trigger.transform.parent = this.transform.parent;
         }
     }
@@ -229,7 +229,7 @@ public class SmoothCamera : MonoBehaviour
 
                     priorityTotal += priority;
 
-                    Vector2 pos = (Vector2)player.transform.position;
+                    Vector2 pos = player.transform.position;
 
                     x += priority * (pos.x);
                     y += priority * (pos.y);

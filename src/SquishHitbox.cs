@@ -9,7 +9,7 @@ public class SquishHitbox : MonoBehaviour {
     Player player; // my player
     Rigidbody2D rb0; // my player's rigbody
     float influenceRad;
-    LayerMask squishLayerMask;
+    int levelLayer;
     SmoothCamera cam;
     List<Player> others = new List<Player>(); // Squish Hitboxes I'm on
     public Player last_touched_player;
@@ -20,8 +20,7 @@ public class SquishHitbox : MonoBehaviour {
         player = transform.parent.GetComponent<Player>();
         rb0 = player.GetComponent<Rigidbody2D>();
         influenceRad = GetComponent<CircleCollider2D>().radius;
-        // This holds a layer index, not a bitmask; it is compared directly with gameObject.layer.
-        squishLayerMask = (LayerMask)LayerMask.NameToLayer("Level");
+        levelLayer = LayerMask.NameToLayer("Level");
         cam = Camera.main.GetComponent<SmoothCamera>();
         _transform = transform;
     }
@@ -52,7 +51,7 @@ public class SquishHitbox : MonoBehaviour {
     }
 
     private void OnTriggerEnter2D(Collider2D other) {
-        if (other.gameObject.layer == (int)squishLayerMask && !other.isTrigger) {
+        if (other.gameObject.layer == levelLayer && !other.isTrigger) {
             player.Squish(SquishType.ENVIRONMENT);
         }
 

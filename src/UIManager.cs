@@ -139,7 +139,7 @@ public class UIManager : MonoBehaviour
 			instance.newLevelInstructions.gameObject.SetActive(!pause);
 
 		// Game camera renders only while unpaused.
-		instance.mainCamera.enabled = Time.timeScale == 1f ? true : false;
+		instance.mainCamera.enabled = Time.timeScale == 1f;
 
 		foreach (Rewired.Player p in ReInput.players.Players)
 		{

@@ -30,7 +30,7 @@ public class UISelectable : MonoBehaviour, ISelectHandler, IPointerEnterHandler,
 	
 	[SerializeField] Transform scaleOverride;
 
-	private AudioSource sorce;
+	private AudioSource source;
 	private AudioClip   SFX_mouse_over;
 
 	bool awoken;
@@ -68,7 +68,7 @@ public class UISelectable : MonoBehaviour, ISelectHandler, IPointerEnterHandler,
 		}
 
 		// Each button gets its own AudioSource, although sounds play through UIManager.
-		sorce = gameObject.AddComponent<AudioSource>();
+		source = gameObject.AddComponent<AudioSource>();
 
 		// Only direct children are searched. The first one tagged SelectionPoint is where the
 		// indicator is placed.
@@ -85,7 +85,7 @@ public class UISelectable : MonoBehaviour, ISelectHandler, IPointerEnterHandler,
 
 		// Scaling targets the override if one is set, and otherwise the first child TextMeshPro.
 		// The rest scale is recorded to return to later.
-		textTransform   = scaleOverride == null ? text.transform : scaleOverride;;
+		textTransform   = scaleOverride == null ? text.transform : scaleOverride;
 		textScale       = textTransform.localScale;
 
 		if (title != null)
