@@ -74,7 +74,7 @@ public class Gift : MonoBehaviour {
 	bool goingToSpawn;
 	WaitForSeconds collection_delay = new WaitForSeconds(0.1f);
 
-	int giftLayerMask;
+	int levelLayer;
 
 	public bool Free {
 		get {
@@ -88,7 +88,7 @@ public class Gift : MonoBehaviour {
 		spring = GetComponent<SpringJoint2D>();
 		_collider = GetComponent<BoxCollider2D>();
 		cam = Camera.main.GetComponent<SmoothCamera>();
-		giftLayerMask = LayerMask.NameToLayer("Level");
+		levelLayer = LayerMask.NameToLayer("Level");
 	}
 
 	void Start () {
@@ -171,8 +171,7 @@ public class Gift : MonoBehaviour {
 	IEnumerator AliveGotBored () {
 		despawning = true;
 
-		// The upward impulse reuses totalAwakePatience, so it is 10.
-		rbody.AddForce(new Vector2(0f, totalAwakePatience), ForceMode2D.Impulse);
+		rbody.AddForce(new Vector2(0f, 10f), ForceMode2D.Impulse);
 		float torque = ((Random.Range(0f, 1f) < 0.5f ? -1 : 1) * Random.Range(500, 800));
 		rbody.AddTorque(torque);
 
@@ -202,7 +201,7 @@ public class Gift : MonoBehaviour {
 		}
 
 		// The ray reaches 10 units, so t runs from 0 at ground contact to 1 at full range.
-		const float range = totalAwakePatience;
+		const float range = 10f;
 		RaycastHit2D ray = Physics2D.Raycast(transform.position, Vector2.down, range, shadowLayerMask);
 		if (ray != false && ray.point != Vector2.zero && !ray.collider.isTrigger) {
 			float t = Vector2.Distance(ray.point, transform.position) / range;
@@ -270,7 +269,7 @@ public class Gift : MonoBehaviour {
 		Collider2D[] overlapColliders = Physics2D.OverlapBoxAll(transform.position, Vector2.one * 0.05f, 0f, overlapLayerMask);
 		// check sneaky overlaps
 		foreach (Collider2D c in overlapColliders) {
-			bool overlappingGift = !c.isTrigger && c.gameObject.layer == giftLayerMask;
+			bool overlappingGift = !c.isTrigger && c.gameObject.layer == levelLayer;
 			if (overlappingGift) {
 				if (otherPlayer == null) {
 					// With no one to hand it to, the gift is nudged one unit down out of the

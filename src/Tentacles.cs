@@ -7,8 +7,8 @@ using UnityEngine;
 public class Tentacles : MonoBehaviour {
 
     /// <summary>
-    /// Several arrays are sized 3, and the (i - Mathf.Floor(1)) offsets give -1, 0, 1 for left,
-    /// centre and right legs.
+    /// Several arrays are sized by it, and the (i - Mathf.Floor(numTentacles / 2)) offsets give -1,
+    /// 0, 1 for left, centre and right legs.
     /// </summary>
     const int numTentacles = 3; // u musnt change this
     const float tentacleSpacing = 0.3f;
@@ -48,7 +48,7 @@ public class Tentacles : MonoBehaviour {
     /// <summary>
     /// Per leg: 0 planted, 1 dangling, 2 grabbing a ledge.
     /// </summary>
-    int[] hanging = new int[3];
+    int[] hanging = new int[numTentacles];
     Vector3[] defaultKneePositions;
 
     float maxDashShrink = 0.5f;
@@ -56,7 +56,7 @@ public class Tentacles : MonoBehaviour {
 
     void Start() {
         // A step of 1/3 gives three spline samples per segment.
-        incr = 1 / ((float)(3));
+        incr = 1f / 3;
         _transform = transform;
 
         player = GetComponent<Player>();
@@ -70,15 +70,15 @@ public class Tentacles : MonoBehaviour {
         myFeet = transform.Find("Feet");
         myHead = transform.Find("Head");
 
-        myKnees = new Transform[3];
-        myToeMarkers = new Transform[3];
-        myToeSprings = new Transform[3];
-        myFootMarkers = new Transform[3];
-        myLegs = new Leg[3];
+        myKnees = new Transform[numTentacles];
+        myToeMarkers = new Transform[numTentacles];
+        myToeSprings = new Transform[numTentacles];
+        myFootMarkers = new Transform[numTentacles];
+        myLegs = new Leg[numTentacles];
 
-        defaultKneePositions = new Vector3[3];
+        defaultKneePositions = new Vector3[numTentacles];
 
-        for (int i = 0; i < 3; i++) {
+        for (int i = 0; i < numTentacles; i++) {
             Transform knee = transform.Find("Knee" + (i + 1));
             Transform toeMarker = transform.Find("ToeMarker" + (i + 1));
             Transform toeSpring = transform.Find("Toe" + (i + 1));
@@ -105,13 +105,13 @@ public class Tentacles : MonoBehaviour {
         // horizontal speed over MaxVelX, capped at 1; half max speed gives 0.15–0.3.
         if (player.Dashing || MusicController.PLAYER_SQUISHIES_PLAYING > 4) return;
         float p = Random.Range(2f, 3f);
-        float v = Random.Range(tentacleSpacing, 0.6f) * Mathf.Min(1f, Mathf.Abs(rbody.velocity.x) / player.MaxVelX);
+        float v = Random.Range(0.3f, 0.6f) * Mathf.Min(1f, Mathf.Abs(rbody.velocity.x) / player.MaxVelX);
         player._audio.PlayClipOnce("footstep", AudioManager.sfxVol * v, p);
     }
 
     Vector2[] controlPoints = new Vector2[6];
     void FixedUpdate() {
-        pos = (Vector2)_transform.position;
+        pos = _transform.position;
         TentacleSearch();
         DrawTentacles();
     }
@@ -140,7 +140,7 @@ public class Tentacles : MonoBehaviour {
             }
             Vector2 castRayOffset = pos;
             // Ray origins at x - 0.3, x and x + 0.3.
-            castRayOffset.x += (i - Mathf.Floor(1)) * tentacleSpacing;
+            castRayOffset.x += (i - Mathf.Floor(numTentacles / 2)) * tentacleSpacing;
 
             int n = Physics2D.RaycastNonAlloc(castRayOffset, castDir, foot_gets, maxTentacleDist, tentacleLayerMask);
             RaycastHit2D foot_get = foot_gets[0];
@@ -164,7 +164,7 @@ public class Tentacles : MonoBehaviour {
 
             Vector2 extranSpot = pos;
             // Offsets here are spacing squared: -0.09, 0 and +0.09.
-            extranSpot.x += (i - Mathf.Floor(1)) * tentacleSpacing * tentacleSpacing;
+            extranSpot.x += (i - Mathf.Floor(numTentacles / 2)) * tentacleSpacing * tentacleSpacing;
 
             Vector2 fpt = foot_get.point;
 
@@ -189,13 +189,12 @@ public class Tentacles : MonoBehaviour {
             // A foot stays put, which makes the stepping, until it drifts more than 1 sideways or
             // 1.5 vertically. It also moves if it was dangling, once on first settling, or when
             // standing on a stomp collider.
-            bool condy = settled && !settledFeet && hanging[i] == 0;
             bool metFirstCondition =
                 xFromOutsideHitRay > distOK ||
                 yFromOutsideHitRay > distOKY;
 
             bool metSecondCondition = (hanging[i] > 0);
-            bool metThirdCondition = condy;
+            bool metThirdCondition = settled && !settledFeet && hanging[i] == 0;
             bool metFourthCondition = foot_get.collider.gameObject.layer == playerStompLayer;
             if (metFirstCondition || metSecondCondition || metThirdCondition || metFourthCondition) {
                 nHanging++;
@@ -217,7 +216,7 @@ public class Tentacles : MonoBehaviour {
         }
 
         // Feet count as settled when every leg not dangling was placed in this step.
-        int cur_nhanging = 3 - (hanging[0] + hanging[1] + hanging[2]);
+        int cur_nhanging = numTentacles - (hanging[0] + hanging[1] + hanging[2]);
         if (nHanging == cur_nhanging) {
             settledFeet = true;
         }
@@ -228,24 +227,23 @@ public class Tentacles : MonoBehaviour {
 
             // Two 1.2-long down rays from 1 unit up, at x + 0.6 and x - 0.6. The right one wins
             // and grabs with leg 2; the left one grabs with leg 0.
-            Vector2 ledge_pos = pos;
-            ledge_pos.x += 0.6f;
-            ledge_pos.y += 1f;
-            Vector2 ledge_posy = ledge_pos;
-            ledge_posy.x -= maxTentacleDist;
-            float yy = maxTentacleDist;
-            int left_tess = Physics2D.RaycastNonAlloc(ledge_pos, castDir, foot_gets, yy, tentacleGrabMask);
-            RaycastHit2D ledge_get = foot_gets[0];
-            int right_tess = Physics2D.RaycastNonAlloc(ledge_posy, castDir, foot_gets, yy, tentacleGrabMask);
-            RaycastHit2D ledge_gety = foot_gets[0];
+            Vector2 ledge_pos_right = pos;
+            ledge_pos_right.x += 0.6f;
+            ledge_pos_right.y += 1f;
+            Vector2 ledge_pos_left = ledge_pos_right;
+            ledge_pos_left.x -= maxTentacleDist;
+            int right_hits = Physics2D.RaycastNonAlloc(ledge_pos_right, castDir, foot_gets, maxTentacleDist, tentacleGrabMask);
+            RaycastHit2D ledge_right = foot_gets[0];
+            int left_hits = Physics2D.RaycastNonAlloc(ledge_pos_left, castDir, foot_gets, maxTentacleDist, tentacleGrabMask);
+            RaycastHit2D ledge_left = foot_gets[0];
             RaycastHit2D target;
             int grabber;
-            if (left_tess > 0 && !ledge_get.collider.isTrigger) {
-                target = ledge_get;
+            if (right_hits > 0 && !ledge_right.collider.isTrigger) {
+                target = ledge_right;
                 grabber = 2;
             }
-            else if (right_tess > 0 && !ledge_gety.collider.isTrigger) {
-                target = ledge_gety;
+            else if (left_hits > 0 && !ledge_left.collider.isTrigger) {
+                target = ledge_left;
                 grabber = 0;
             } else return;
 
@@ -291,25 +289,25 @@ public class Tentacles : MonoBehaviour {
         for (int i = 0; i < numTentacles; i++) {
             // Draw from Point A -> Point B
             Vector2 pointBelowPlayer = pos + Vector2.up * tentacleSpacing;
-            pointBelowPlayer.x += (i - Mathf.Floor(1)) * tentacleSpacing;
+            pointBelowPlayer.x += (i - Mathf.Floor(numTentacles / 2)) * tentacleSpacing;
 
             Transform claw = myKnees[i];
 
             Vector2 footMarkerPos = tentaclePoints[i];
             footMarkerPos -= pos;
             footMarkerPos.y *= dashShrinkFactor;
-            if (rotation != Quaternion.identity) footMarkerPos = (Vector2)(rotation * (Vector3)footMarkerPos);
+            if (rotation != Quaternion.identity) footMarkerPos = rotation * (Vector3)footMarkerPos;
             footMarkerPos += pos;
 
             float spreadD = 0.2f;
-            tVec.x = (i - Mathf.Floor(1)) * spreadD; tVec.y = 0.15f;
+            tVec.x = (i - Mathf.Floor(numTentacles / 2)) * spreadD; tVec.y = 0.15f;
             Vector2 toeMarkerPos = tentaclePoints[i] + (Vector2)tVec;
             // Dangling toes hang a further 0.5 lower.
             if (hanging[i] == 1) toeMarkerPos.y -= 0.5f;
             toeMarkerPos -= pos;
             toeMarkerPos.y *= dashShrinkFactor;
 
-            toeMarkerPos = (Vector2)(rotation * (Vector3)toeMarkerPos);
+            toeMarkerPos = rotation * (Vector3)toeMarkerPos;
             toeMarkerPos += pos;
 
             if (hanging[i] == 2) {
@@ -331,7 +329,7 @@ public class Tentacles : MonoBehaviour {
 
             Vector2 kneePos = claw.localPosition;
             kneePos.y *= dashShrinkFactor;
-            kneePos = (Vector3)(rotation * (Vector3)kneePos);
+            kneePos = rotation * (Vector3)kneePos;
             kneePos += pos;
 
             Vector2 springPos = myToeSprings[i].position;
@@ -373,7 +371,6 @@ public class Tentacles : MonoBehaviour {
     private void GetSplinePoints(Vector2[] points, Vector3[] splineOut) {
         int totalPts = points.Length;
         int totalPtsSub1 = totalPts - 1;
-        int spaghetti = totalPtsSub1 * 3;
         int curSplinePos = 0;
         for (int pt = 0; pt < totalPts - 1; pt++) {
             Vector2 p0 = points[pt];
