@@ -81,11 +81,10 @@ public class Room : MonoBehaviour {
             return;
         float height = mainCamera.orthographicSize;
         float width = height * mainCamera.aspect;
-        float camWidth = width; float camHeight = height;
         // Overlap test on half extents: camera half size plus 20 wide or 10 high. With
         // orthographic size 5 and aspect 16:9, width is about 8.9, so the room counts as visible
         // within 28.9 on x and 15 on y.
-        bool camIsOnRoom = (Mathf.Abs(camTransform.localPosition.x - pos.x) < (camWidth + roomWidth) && Mathf.Abs(camTransform.localPosition.y - pos.y) < (camHeight + roomHeight));
+        bool camIsOnRoom = (Mathf.Abs(camTransform.localPosition.x - pos.x) < (width + roomWidth) && Mathf.Abs(camTransform.localPosition.y - pos.y) < (height + roomHeight));
         
         // Handled first so that an expired countdown returns before the re-arm block below can
         // reset it.

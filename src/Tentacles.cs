@@ -379,9 +379,8 @@ public class Tentacles : MonoBehaviour {
             Vector2 p3 = points[(pt + 3 < totalPtsSub1) ? (pt + 3) : totalPtsSub1];
 
             // working out the curve
-            for (float tt = 0; tt < 1f; tt += incr) {
+            for (float t = 0; t < 1f; t += incr) {
                 float rx, ry;
-                float t = tt;
                 float t2 = t * t;
                 float t3 = t * t2;
                 rx = Catmull(t, t2, t3, p0.x, p1.x, p2.x, p3.x);
